@@ -76,6 +76,16 @@ namespace UnityEngine
             gameObject.SendMessage(methodName, value);
         }
 
+        public AudioSource audio
+        {
+            get { return GetComponent<AudioSource>(); }
+        }
+
+        public Renderer renderer
+        {
+            get { return GetComponent<Renderer>(); }
+        }
+
         internal override void DestroyNow()
         {
             if (destroyed)

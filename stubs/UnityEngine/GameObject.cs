@@ -98,8 +98,16 @@ namespace UnityEngine
             components.Remove(c);
         }
 
+        /// <summary>Adds the components its [RequireComponent] names first, as Unity does.</summary>
         public Component AddComponent(Type componentType)
         {
+            foreach (RequireComponent required in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                if (GetComponent(required.type) == null)
+                {
+                    AddComponent(required.type);
+                }
+            }
             Component c = (Component)Activator.CreateInstance(componentType, true);
             c.name = name;
             Attach(c);

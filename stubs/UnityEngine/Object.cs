@@ -85,6 +85,11 @@ namespace UnityEngine
             }
         }
 
+        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+        {
+            DestroyImmediate(obj);
+        }
+
         internal virtual void DestroyNow()
         {
             destroyed = true;

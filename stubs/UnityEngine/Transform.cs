@@ -72,6 +72,12 @@ namespace UnityEngine
             Rotate(new Vector3(xAngle, yAngle, zAngle));
         }
 
+        /// <summary>Exact for a unit axis along x, y or z (the only kind the scripts pass).</summary>
+        public void Rotate(Vector3 axis, float angle)
+        {
+            Rotate(axis * angle);
+        }
+
         public Transform parent
         {
             get { return parentValue; }

@@ -29,7 +29,7 @@ namespace UnityEngine
         {
             try
             {
-                HttpRequestMessage request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
+                HttpRequestMessage request = new HttpRequestMessage(postData == null ? System.Net.Http.HttpMethod.Get : System.Net.Http.HttpMethod.Post, url);
                 if (postData != null)
                 {
                     request.Content = new ByteArrayContent(postData);
