@@ -101,6 +101,6 @@ public class MainSettings : MonoBehaviour
 
 	public static string GetMD5(string text)
 	{
-		return string.Empty;
+		return AFJsonRpc.GetMD5(text);
 	}
 }

@@ -11,8 +11,6 @@ using ru.evrevex.durak;
 
 
 
-using ru.evrevex.Cmd;
-using ru.evrevex.Cmd.Response;
 
 using CustomServer;
 

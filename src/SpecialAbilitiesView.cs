@@ -55,9 +55,9 @@ public class SpecialAbilitiesView : GameComponentBase, IGameComponent
         controller = (ru.evrevex.durak.SpecialAbilitiesController)args[0];
         controller.OnRequestStateChanged += HandleOnRequestStateChanged;
 
-        getDropView.Init(controller.abilities[0]);
-        getOpponentCardsView.Init(controller.abilities[1]);
-        getTopCardView.Init(controller.abilities[2]);
+        getDropView.Init((ru.evrevex.durak.SpecialAbility)controller.abilities[0]);
+        getOpponentCardsView.Init((ru.evrevex.durak.SpecialAbility)controller.abilities[1]);
+        getTopCardView.Init((ru.evrevex.durak.SpecialAbility)controller.abilities[2]);
 
         // Deck size picks the table layout: 36 cards hide the extra lines, 52 and 54 show them.
         // Other sizes leave the lines as they are.

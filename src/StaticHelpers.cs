@@ -1,5 +1,3 @@
-using Game.MainGame;
-using ServerClientCommon;
 using System;
 using System.Collections.Generic;
 using System.IO;

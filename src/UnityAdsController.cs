@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Advertisements;
 using ru.evrevex.logic;
-using Kids.Lib;
 
 public class UnityAdsController : AssignerBase, IAssigner
 { 

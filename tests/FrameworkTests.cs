@@ -80,7 +80,7 @@ public class FrameworkTests
         controller.OnGlobalEvent += (sender, args) => seen.Add("1 " + args.EventName + " " + args[0] + " " + (sender == logic));
         controller.OnGlobalEvent += (sender, args) => seen.Add("2 " + args.EventName + " " + args.Args.Length);
 
-        logic.DoGlobalEvent("on_show_canvas", "lobby");
+        logic.DoGlobalEvent("on_show_canvas", new object[] { "lobby" });
 
         Assert.Equal(new[] { "1 on_show_canvas lobby True", "2 on_show_canvas 1" }, seen);
     }

@@ -125,6 +125,20 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Unloads the whole scene, kept objects too, and forgets every pending routine, timer and Destroy, as a fresh start of the player.</summary>
+        public static void Reset()
+        {
+            foreach (GameObject go in GameObject.All)
+            {
+                go.DestroyNow();
+            }
+            behaviours.Clear();
+            routines.Clear();
+            timers.Clear();
+            destroyQueue.Clear();
+            quitRequested = false;
+        }
+
         internal static void ScheduleDestroy(Object target, float delay)
         {
             destroyQueue.Add(new Pending { target = target, due = Time.time + delay });

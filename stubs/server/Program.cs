@@ -26,6 +26,7 @@ namespace StandInServer
 
             // The HTTP backend is started here (HttpBackend, in its own file).
 
+            Console.WriteLine("ready");
             Console.Out.Flush();
             Thread.Sleep(Timeout.Infinite);
         }

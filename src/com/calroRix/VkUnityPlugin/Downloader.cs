@@ -6,7 +6,7 @@ namespace com.calroRix.VkUnityPlugin
 {
 	public class Downloader : MonoBehaviour
 	{
-		public void download(string murl, Action<WWW, object[]> doWhenFinished, object[] parameters)
+		public void download(string murl, Action<WWW, object[]> doWhenFinished, params object[] parameters)
 		{
 			base.StartCoroutine(this._download(murl, doWhenFinished, parameters));
 		}

@@ -1,7 +1,6 @@
 namespace ru.evrevex.durak {
     using System;
     using System.Text;
-    using ru.evrevex.durak.logic;
     using ru.evrevex.logic;
     using UnityEngine;
     using ru.evrevex.utils;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using ru.evrevex.logic;
-using ru.evrevex.socials;
 
 namespace ru.evrevex.durak
 {

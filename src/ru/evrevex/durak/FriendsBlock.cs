@@ -1,6 +1,5 @@
 namespace ru.evrevex.durak
 {
-    using Midoo;
     using ru.evrevex.logic;
     using System;
     using System.Collections.Generic;

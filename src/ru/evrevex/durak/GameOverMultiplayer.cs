@@ -1,4 +1,3 @@
-using AppLogic;
 using System;
 using UnityEngine;
 

@@ -4,13 +4,9 @@ namespace ru.evrevex.durak {
     using UnityEngine.UI;
     using UnityEngine.SocialPlatforms;
     using LitJson;
-    using Facebook.Unity;
     using ru.evrevex.logic;
     using ru.evrevex.utils;
-    using ru.evrevex.networking;
-    using ru.evrevex.utils.localization.text;
     using System;
-    using ru.evrevex.logging;
 
     /// <summary>
     /// Mail screen logic: connects to the main socket, fetches mail in the system language, opens

@@ -3,12 +3,8 @@ namespace ru.evrevex.durak {
     using UnityEngine.UI;
     using UnityEngine.SocialPlatforms;
     using LitJson;
-    using Facebook.Unity;
     using ru.evrevex.logic;
     using ru.evrevex.utils;
-    using ru.evrevex.networking;
-    using ru.evrevex.utils.localization.text;
-    using ru.evrevex.logging;
     using System;
 
     /// <summary>

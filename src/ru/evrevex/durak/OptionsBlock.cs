@@ -1,5 +1,4 @@
 using UnityEngine;
-using Lean;
 
 namespace ru.evrevex.durak
 {

@@ -535,7 +535,7 @@ namespace ru.evrevex.durak
 			
 				case 31:
 					this.ParentAdvanced.DoGlobalEvent(this, "on_enable_raycast_hands");
-					if(this.Controller.SingleGameType == MainGameController.GameType.Throwable)
+					if(this.Controller.SingleGameType == MainGameController.GameType.ThrowIn)
 					{
 						this.Controller.SetActiveLogic("defensemultiplayer", new object[0]);
 					}
