@@ -79,8 +79,11 @@ public sealed class Servers : IDisposable
         {
             throw new InvalidOperationException("the stand-in server did not start: " + dll);
         }
-        process.OutputDataReceived += (sender, e) => { };
-        process.BeginOutputReadLine();
+        // Keeps reading so the server never blocks on a full pipe (the stream is already read
+        // synchronously, so BeginOutputReadLine may not be used on it).
+        System.Threading.Thread drain = new System.Threading.Thread(() => { while (process.StandardOutput.ReadLine() != null) { } });
+        drain.IsBackground = true;
+        drain.Start();
     }
 
     public void Dispose()
