@@ -932,15 +932,13 @@ public class PhotonMultiplayerController : GameComponentBase, IGameComponent {
             // Не успешно
             case "0":// Response Fails
                 OnResult(this, new LogicEventArgs(
-                    "EventOnGetFrineds", new object[] {
+                    "EventOnGetFriends", new object[] {
                         false
                 }));
             break;
             
             // Успешно
             case "1":
-                // The failure and success events use different names, so a listener registered on
-                // one spelling gets only one of the two outcomes.
                 OnResult(this, new LogicEventArgs(
                     "EventOnGetFriends", new object[] {
                         true, _resArr[2] // data[0]

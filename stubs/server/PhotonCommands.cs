@@ -88,6 +88,14 @@ namespace StandInServer
                     }
                     Answer(s, 136, other == null ? 0 : 1, args[1]);
                     break;
+                case 137:
+                    // From a friends' room: invites a friend who is online and not seated in a game;
+                    // the invitation itself goes by push, which is not rebuilt.
+                    Player invited = players.Values.FirstOrDefault(p => p.Id == int.Parse(args[0]));
+                    bool free = room != null && invited != null && me.Friends.Contains(invited.Id) && invited.Connections > 0
+                        && !rooms.Values.Any(r => r.Seats.Contains(invited));
+                    Answer(s, 137, free ? 1 : 0, args[0], args[1]);
+                    break;
                 case 140:
                     Answer(s, 140, 1, FriendsJson(me));
                     break;

@@ -109,10 +109,11 @@ namespace StandInServer
 
         private static void Serve(TcpClient client)
         {
-            client.NoDelay = true;
-            Session session = new Session(client.GetStream());
+            Session session = null;
             try
             {
+                client.NoDelay = true;
+                session = new Session(client.GetStream());
                 Message request;
                 while ((request = Protocol.Read(client.GetStream())) != null)
                 {
@@ -129,10 +130,15 @@ namespace StandInServer
                     }
                 }
             }
-            catch (IOException)
+            catch (Exception)
             {
+                // The client went away: reset, or closed before its first frame.
             }
             client.Close();
+            if (session == null)
+            {
+                return;
+            }
             lock (gate)
             {
                 Closed(session);

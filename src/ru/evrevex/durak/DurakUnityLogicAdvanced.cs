@@ -265,6 +265,7 @@ namespace ru.evrevex.durak
 			switch(action)
 			{
 			case "socket_main_connect":
+				Controller.socketRequestQueue.Enqueue(new ServerConnectRequestCmd(Controller));
 				break;
 
 			case "socket_server_connect":
