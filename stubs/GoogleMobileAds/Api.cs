@@ -1,5 +1,7 @@
-// Stand-in for the Google Mobile Ads (AdMob) plugin: no fill; every load fails with "No fill".
+// Stand-in for the Google Mobile Ads (AdMob) plugin: no fill; every load fails with "No fill", on the
+// next frame, as the ad server answers after the request.
 using System;
+using System.Collections.Generic;
 
 namespace GoogleMobileAds.Api
 {
@@ -33,9 +35,34 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            if (OnAdFailedToLoad != null)
+            if (!answerer)
             {
-                OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "No fill" });
+                answerer = new UnityEngine.GameObject("AdMob").AddComponent<AdServerAnswerer>();
+                UnityEngine.Object.DontDestroyOnLoad(answerer.gameObject);
+            }
+            pending.Add(this);
+        }
+
+        private static readonly List<InterstitialAd> pending = new List<InterstitialAd>();
+        private static AdServerAnswerer answerer;
+
+        private class AdServerAnswerer : UnityEngine.MonoBehaviour
+        {
+            void Update()
+            {
+                foreach (InterstitialAd ad in pending.ToArray())
+                {
+                    pending.Remove(ad);
+                    if (ad.OnAdFailedToLoad != null)
+                    {
+                        ad.OnAdFailedToLoad(ad, new AdFailedToLoadEventArgs { Message = "No fill" });
+                    }
+                }
+            }
+
+            void OnDestroy()
+            {
+                pending.Clear();
             }
         }
 

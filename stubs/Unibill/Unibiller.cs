@@ -1,7 +1,9 @@
-// Stand-in for the Unibill in-app billing plugin: nothing is ever paid. Purchases fail, counts are 0,
+// Stand-in for the Unibill in-app billing plugin: nothing is ever paid. The inventory comes from
+// the game's Resources/unibillInventory.json resource; purchases fail on the next frame, counts are 0,
 // restore succeeds with nothing restored; only a test may mark a purchase complete.
 using System;
 using System.Collections.Generic;
+using System.Text.Json;
 using UnityEngine;
 using Unibill.Impl;
 
@@ -31,39 +33,68 @@ namespace Unibill
         public static event Action<PurchasableItem> onPurchaseDeferred;
         public static event Action<PurchasableItem> onPurchaseRefunded;
 
-        // The inventory: every product id the game has named so far, with its purchase count.
-        private static readonly List<PurchasableItem> items = new List<PurchasableItem>();
-        private static readonly Dictionary<string, int> counts = new Dictionary<string, int>();
+        // The inventory, read from the game's Unibill inventory resource (unibillInventory.json).
+        private static List<PurchasableItem> items;
+        private static readonly List<string> pending = new List<string>();
+        private static StoreAnswerer answerer;
 
         public static PurchasableItem[] AllPurchasableItems
         {
-            get { return items.ToArray(); }
+            get
+            {
+                foreach (PurchasableItem item in Inventory())
+                {
+                    item.receipt = PlayerPrefs.GetString("unibill.receipt." + item.Id, string.Empty);
+                }
+                return Inventory().ToArray();
+            }
         }
 
         public static void Initialise()
         {
-            Debug.Log("Unibill: initialised without a store; purchases are not available");
+            Debug.Log("Unibill: initialised without a store (" + Inventory().Count + " items); purchases are not available");
             if (onBillerReady != null)
             {
                 onBillerReady(UnibillState.SUCCESS);
             }
         }
 
+        private static List<PurchasableItem> Inventory()
+        {
+            if (items == null)
+            {
+                items = new List<PurchasableItem>();
+                TextAsset inventory = Resources.Load("unibillInventory.json") as TextAsset;
+                if (inventory != null)
+                {
+                    using (JsonDocument doc = JsonDocument.Parse(inventory.text))
+                    {
+                        foreach (JsonElement e in doc.RootElement.GetProperty("purchasableItems").EnumerateArray())
+                        {
+                            items.Add(new PurchasableItem { Id = e.GetProperty("id").GetString(), name = e.GetProperty("name").GetString(), receipt = string.Empty, PurchaseType = PurchaseType.Consumable });
+                        }
+                    }
+                }
+            }
+            return items;
+        }
+
+        // An id outside the inventory gets an item of its own that is not listed.
         private static PurchasableItem Item(string id)
         {
-            PurchasableItem item = items.Find(i => i.Id == id);
+            PurchasableItem item = Inventory().Find(i => i.Id == id);
             if (item == null)
             {
+                Debug.LogError("Unibill: unknown item " + id);
                 item = new PurchasableItem { Id = id, name = id, receipt = string.Empty, PurchaseType = PurchaseType.Consumable };
-                items.Add(item);
             }
             return item;
         }
 
+        // Purchase counts and receipts are kept in PlayerPrefs, as Unibill keeps its transaction history.
         public static int GetPurchaseCount(string id)
         {
-            int n;
-            return counts.TryGetValue(id, out n) ? n : 0;
+            return PlayerPrefs.GetInt("unibill.count." + id, 0);
         }
 
         public static int GetPurchaseCount(PurchasableItem item)
@@ -71,13 +102,42 @@ namespace Unibill
             return GetPurchaseCount(item.Id);
         }
 
+        // As a store answers after its own window, the answer comes on the next frame: the purchase
+        // fails unless a test has completed it meanwhile.
         public static void initiatePurchase(string id, string developerPayload)
         {
-            PurchasableItem item = Item(id);
-            Debug.Log("Unibill: no store, purchase of " + id + " failed");
-            if (onPurchaseFailed != null)
+            if (!answerer)
             {
-                onPurchaseFailed(item);
+                answerer = new GameObject("Unibill").AddComponent<StoreAnswerer>();
+                UnityEngine.Object.DontDestroyOnLoad(answerer.gameObject);
+            }
+            pending.Add(id);
+        }
+
+        private static void AnswerPending()
+        {
+            foreach (string id in pending.ToArray())
+            {
+                pending.Remove(id);
+                Debug.Log("Unibill: no store, purchase of " + id + " failed");
+                if (onPurchaseFailed != null)
+                {
+                    onPurchaseFailed(Item(id));
+                }
+            }
+        }
+
+        private class StoreAnswerer : MonoBehaviour
+        {
+            void Update()
+            {
+                AnswerPending();
+            }
+
+            // The store connection goes with it: unanswered purchases are dropped.
+            void OnDestroy()
+            {
+                pending.Clear();
             }
         }
 
@@ -89,12 +149,16 @@ namespace Unibill
             }
         }
 
-        // For tests only: marks one purchase of id as paid with the given receipt.
+        // For tests only: marks one purchase of id as paid with the given receipt (answering a
+        // pending purchase of it).
         public static void CompletePurchaseForTest(string id, string receipt)
         {
+            pending.Remove(id);
             PurchasableItem item = Item(id);
             item.receipt = receipt;
-            counts[id] = GetPurchaseCount(id) + 1;
+            PlayerPrefs.SetInt("unibill.count." + id, GetPurchaseCount(id) + 1);
+            PlayerPrefs.SetString("unibill.receipt." + id, receipt);
+            PlayerPrefs.Save();
             if (onPurchaseCompleteEvent != null)
             {
                 onPurchaseCompleteEvent(new PurchaseEvent { PurchasedItem = item, Receipt = receipt });

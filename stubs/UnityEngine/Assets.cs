@@ -1,5 +1,6 @@
 // Stand-ins for Unity's assets: textures, sprites and asset bundles are blank placeholders, since
-// the project ships no art; Resources.Load of a prefab that is not shipped gives null, as Unity does.
+// the project ships no art; Resources.Load of a prefab that is not shipped gives null, as Unity does,
+// and a text resource the project ships loads as a TextAsset.
 using System;
 
 namespace UnityEngine
@@ -89,11 +90,31 @@ namespace UnityEngine
         }
     }
 
+    public class TextAsset : Object
+    {
+        public string text { get; internal set; }
+    }
+
     public static class Resources
     {
-        /// <summary>The project ships no resources, so nothing is found.</summary>
+        /// <summary>
+        /// The project ships no prefabs, so none is found. The text resources it ships (copied to
+        /// Resources/ beside the assemblies, e.g. Unibill's inventory) load as TextAsset: path
+        /// names the file without its last extension, as in Unity.
+        /// </summary>
         public static Object Load(string path)
         {
+            string dir = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
+            if (System.IO.Directory.Exists(dir))
+            {
+                foreach (string file in System.IO.Directory.GetFiles(dir))
+                {
+                    if (System.IO.Path.GetFileNameWithoutExtension(file) == path && file.EndsWith(".txt"))
+                    {
+                        return new TextAsset { name = path, text = System.IO.File.ReadAllText(file) };
+                    }
+                }
+            }
             return null;
         }
     }
