@@ -71,11 +71,6 @@ namespace UnityEngine
             return gameObject.GetComponentsInChildren<T>(includeInactive);
         }
 
-        public void SendMessage(string methodName, object value)
-        {
-            gameObject.SendMessage(methodName, value);
-        }
-
         public AudioSource audio
         {
             get { return GetComponent<AudioSource>(); }
@@ -180,34 +175,9 @@ namespace UnityEngine
             }
         }
 
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutines(this, null, null);
-        }
-
         public void Invoke(string methodName, float time)
         {
-            Engine.Invoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Engine.Invoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            Engine.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Engine.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Engine.IsInvoking(this, methodName);
+            Engine.Invoke(this, methodName, time);
         }
 
         public static void print(object message)

@@ -9,7 +9,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static int frameCount { get; internal set; }
     }
@@ -111,17 +110,6 @@ namespace UnityEngine
             return Values.TryGetValue(key, out v) && v.StartsWith("i") ? int.Parse(v.Substring(1)) : defaultValue;
         }
 
-        public static void SetFloat(string key, float value)
-        {
-            Values[key] = "f" + value.ToString("R", System.Globalization.CultureInfo.InvariantCulture);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            string v;
-            return Values.TryGetValue(key, out v) && v.StartsWith("f") ? float.Parse(v.Substring(1), System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
-        }
-
         public static void SetString(string key, string value)
         {
             Values[key] = "s" + value;
@@ -136,16 +124,6 @@ namespace UnityEngine
         {
             string v;
             return Values.TryGetValue(key, out v) && v.StartsWith("s") ? v.Substring(1) : defaultValue;
-        }
-
-        public static bool HasKey(string key)
-        {
-            return Values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
         }
 
         public static void DeleteAll()
@@ -178,14 +156,6 @@ namespace UnityEngine
         Unknown
     }
 
-    public enum RuntimePlatform
-    {
-        LinuxPlayer,
-        Android,
-        IPhonePlayer,
-        WP8Player
-    }
-
     public static class Application
     {
         private static string dataPath;
@@ -215,11 +185,6 @@ namespace UnityEngine
                 string lang = Environment.GetEnvironmentVariable("LANG") ?? string.Empty;
                 return lang.StartsWith("ru") ? SystemLanguage.Russian : SystemLanguage.English;
             }
-        }
-
-        public static RuntimePlatform platform
-        {
-            get { return RuntimePlatform.LinuxPlayer; }
         }
 
         public static bool runInBackground { get; set; }
@@ -268,7 +233,6 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class Screen

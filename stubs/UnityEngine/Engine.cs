@@ -25,7 +25,6 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public string methodName;
             public float due;
-            public float repeat;
         }
 
         private class Pending
@@ -65,7 +64,6 @@ namespace UnityEngine
         {
             lastFrame = clock.Elapsed.TotalSeconds;
             Time.deltaTime = deltaTime;
-            Time.unscaledDeltaTime = deltaTime;
             Time.time += deltaTime;
             Time.frameCount++;
 
@@ -84,16 +82,8 @@ namespace UnityEngine
 
             foreach (Timer t in timers.ToArray())
             {
-                if (t.due <= Time.time && timers.Contains(t))
+                if (t.due <= Time.time && timers.Remove(t))
                 {
-                    if (t.repeat < 0f)
-                    {
-                        timers.Remove(t);
-                    }
-                    else
-                    {
-                        t.due += Math.Max(t.repeat, 0.0001f);
-                    }
                     if (!t.owner.destroyed)
                     {
                         Send(t.owner, t.methodName);
@@ -187,7 +177,7 @@ namespace UnityEngine
                 Send(b, "OnDestroy");
             }
             StopCoroutines(b, null, null);
-            CancelInvoke(b, null);
+            timers.RemoveAll(t => t.owner == (object)b);
             behaviours.Remove(b);
         }
 
@@ -394,19 +384,9 @@ namespace UnityEngine
             }
         }
 
-        internal static void Invoke(MonoBehaviour owner, string methodName, float time, float repeat)
+        internal static void Invoke(MonoBehaviour owner, string methodName, float time)
         {
-            timers.Add(new Timer { owner = owner, methodName = methodName, due = Time.time + time, repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string methodName)
-        {
-            timers.RemoveAll(t => t.owner == (object)owner && (methodName == null || t.methodName == methodName));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-        {
-            return timers.Exists(t => t.owner == (object)owner && t.methodName == methodName);
+            timers.Add(new Timer { owner = owner, methodName = methodName, due = Time.time + time });
         }
     }
 

@@ -35,7 +35,6 @@ namespace UnityEngine
         }
 
         public string tag { get; set; }
-        public int layer { get; set; }
         public Transform transform { get; private set; }
         public GameObject gameObject { get { return this; } }
 
@@ -234,39 +233,10 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (GameObject go in all)
-            {
-                if (go.activeInHierarchy && go.tag == tag)
-                {
-                    return go;
-                }
-            }
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return all.FindAll(go => go.activeInHierarchy && go.tag == tag).ToArray();
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            foreach (Component c in components.ToArray())
-            {
-                if (c is MonoBehaviour)
-                {
-                    Engine.Call((MonoBehaviour)c, methodName, value);
-                }
-            }
-        }
-
         internal GameObject Clone(Transform parent)
         {
             GameObject copy = new GameObject(name + (parent == null ? "(Clone)" : string.Empty));
             copy.tag = tag;
-            copy.layer = layer;
             copy.activeSelfValue = activeSelfValue;
             copy.transform.CopyFrom(transform);
             if (parent != null)

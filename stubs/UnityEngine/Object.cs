@@ -167,6 +167,7 @@ namespace UnityEngine
             return (T)FindObjectOfType(typeof(T));
         }
 
+
         public static Object[] FindObjectsOfType(Type type)
         {
             List<Object> found = new List<Object>();

@@ -94,11 +94,6 @@ namespace UnityEngine
             get { return children.Count; }
         }
 
-        public Transform GetChild(int index)
-        {
-            return children[index];
-        }
-
         public Transform Find(string name)
         {
             string[] parts = name.Split(new char[] { '/' }, 2);
@@ -110,11 +105,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public Transform FindChild(string name)
-        {
-            return Find(name);
         }
 
         public void SetParent(Transform parent)
@@ -171,11 +161,6 @@ namespace UnityEngine
             SetSiblingIndex(int.MaxValue);
         }
 
-        public bool IsChildOf(Transform parent)
-        {
-            return this == parent || (parentValue != null && parentValue.IsChildOf(parent));
-        }
-
         public IEnumerator GetEnumerator()
         {
             return children.ToArray().GetEnumerator();
@@ -185,12 +170,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta { get; set; }
-        public Vector2 anchoredPosition { get; set; }
-        public Vector2 anchorMin { get; set; }
-        public Vector2 anchorMax { get; set; }
-        public Vector2 pivot { get; set; }
-        public Vector2 offsetMin { get; set; }
-        public Vector2 offsetMax { get; set; }
 
         public Rect rect
         {
