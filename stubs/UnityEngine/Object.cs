@@ -167,7 +167,6 @@ namespace UnityEngine
             return (T)FindObjectOfType(typeof(T));
         }
 
-
         public static Object[] FindObjectsOfType(Type type)
         {
             List<Object> found = new List<Object>();
