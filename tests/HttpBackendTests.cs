@@ -29,13 +29,7 @@ public class HttpBackendTests : IDisposable
     public HttpBackendTests(Servers servers)
     {
         GameMainLogic logic = Scene.StartMain();
-        GameObject bellaVik = new GameObject("BellaVik");
-        bellaVik.AddComponent<BellaVik>();
-        bellaVik.AddComponent<BellaVikRoulette>();
-        bellaVik.AddComponent<BellaVikAssigner>();
-        GameObject jsonRpc = new GameObject("JsonRpc");
-        jsonRpc.AddComponent<AFJsonRpc>();
-        jsonRpc.AddComponent<JsonRpcAssigner>();
+        Scene.AddBackendClients();
         // Each test is a device of its own, so the server's per-uuid state starts fresh.
         AFJsonRpc.uuid = uuid;
         controller = (MainGameController)logic.Controller;

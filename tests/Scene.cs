@@ -31,6 +31,18 @@ public static class Scene
         return Program.CreateMainScene().GetComponent<GameMainLogic>();
     }
 
+    /// <summary>The backend clients as the main scene holds them: BellaVik with its roulette and assigner, AFJsonRpc with its assigner.</summary>
+    public static void AddBackendClients()
+    {
+        GameObject bellaVik = new GameObject("BellaVik");
+        bellaVik.AddComponent<BellaVik>();
+        bellaVik.AddComponent<BellaVikRoulette>();
+        bellaVik.AddComponent<BellaVikAssigner>();
+        GameObject jsonRpc = new GameObject("JsonRpc");
+        jsonRpc.AddComponent<AFJsonRpc>();
+        jsonRpc.AddComponent<JsonRpcAssigner>();
+    }
+
     public static void Frames(int count, float deltaTime = 0.02f)
     {
         for (int i = 0; i < count; i++)

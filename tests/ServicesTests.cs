@@ -226,13 +226,7 @@ public class ServicesServerTests : IDisposable
     public void APurchaseTheStoreCompletesCreditsCoinsAndItsReceiptReachesTheBackend()
     {
         MainGameController controller = game.StartGame();
-        GameObject bellaVik = new GameObject("BellaVik");
-        bellaVik.AddComponent<BellaVik>();
-        bellaVik.AddComponent<BellaVikRoulette>();
-        bellaVik.AddComponent<BellaVikAssigner>();
-        GameObject jsonRpc = new GameObject("JsonRpc");
-        jsonRpc.AddComponent<AFJsonRpc>();
-        jsonRpc.AddComponent<JsonRpcAssigner>();
+        Scene.AddBackendClients();
         AFJsonRpc.uuid = Guid.NewGuid().ToString("N");
         game.OpenShop(() => controller.UserName.Length > 0);
         int balance = controller.Balance;
