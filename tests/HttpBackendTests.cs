@@ -100,6 +100,10 @@ public class HttpBackendTests : IDisposable
     {
         controller.OnlineScore = 2000000000;
         BoughtCoinsBefore(2000);
+        // This device signed in to the game server before: its welcome mail is waiting there.
+        global::OtherPlayer earlier = new global::OtherPlayer("Anna", uuid);
+        earlier.Client.Disconnect();
+        global::OtherPlayer.All.Clear();
 
         EnterLobby();
 
@@ -109,7 +113,7 @@ public class HttpBackendTests : IDisposable
         List<string> queued = controller.socketNewEventQueue.Select(c => c.Body).ToList();
         Assert.Equal("127|1|0|0", queued[0]);
         Assert.Matches(@"^127\|1\|1\|\d+\|[1-3],[1-3],[1-3]\|2000000000$", queued[1]);
-        Assert.Equal("127|1|2|0", queued[2]);
+        Assert.Equal("127|1|2|1", queued[2]);
 
         // 1.5 s after the canvas is up the lobby takes the first event: the daily bonus.
         Scene.Frames(3, 1f);

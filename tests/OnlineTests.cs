@@ -289,11 +289,15 @@ public class OnlineTests : IDisposable
         string id = System.Text.RegularExpressions.Regex.Match(mail, "\"id\":(\\d+),\"msg_id\":1,\"username\":\"Gleb\"").Groups[1].Value;
         earlier.Ask("134|" + id + "|1", "134|1");
         earlier.Client.Disconnect();
+        // Gleb leaves the table (3) but stays online.
+        gleb.Client.OpCustom("3");
+        gleb.Ask("140|0", "140|1");
 
         Click("profile");
         Click("friends");
         Do("end_canvas_activated");
         Run(() => friends != null && friends.friends.Any(f => f.Name == "Gleb"));
+        Assert.Equal(GameFriend.OnlineStatus.online, ((GameFriend)friends.friends.Single(f => f.Name == "Gleb")).Status);
 
         Do("end_on_item_click", friends.friends.Single(f => f.Name == "Gleb"));
         Run(() => Saw("on_show_message_and_hide", TextManager.GetString("system_alert_friends_0")));

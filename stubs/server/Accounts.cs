@@ -11,7 +11,7 @@ namespace StandInServer
 
         // The HTTP backend's part (HttpBackend.cs): who the player is (set by lobby_info), daily
         // bonus streak, medals waiting to be collected (place on the daily/weekly/monthly board),
-        // new mail count, online score (overall and per running day/week/month), items bought for
+        // online score (overall and per running day/week/month), items bought for
         // coins, friends (uuids), whether real money was ever paid.
         public bool Known;
         public string Name = string.Empty;
@@ -22,7 +22,6 @@ namespace StandInServer
         public DateTime? LastBonus;
         public int[] Medals = new int[3];
         public string[] MedalPeriods = new string[3];
-        public int NewMail;
         public int Score;
         public int[] PeriodScores = new int[3];
         public string[] ScorePeriods = new string[3];

@@ -1,6 +1,7 @@
 // Stand-in for the game's HTTP backend (billing, friends import, feedback, store, leaderboards), on
 // 127.0.0.1 only. Replies have the shape the client parses and are built from the request and the
-// per-uuid Account (Accounts.cs): balance, tickets, bonus day, medals, new mail, scores, items.
+// per-uuid Account (Accounts.cs): balance, tickets, bonus day, medals, scores, items; the new mail
+// count is the mail the game server holds for the player.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -183,7 +184,7 @@ namespace StandInServer
                 ["medals"] = new JsonArray(account.Medals.Select(m => (JsonNode)m).ToArray()),
                 ["medals_reward"] = MedalReward(account),
                 ["medal_score"] = account.Score,
-                ["new_mail"] = account.NewMail,
+                ["new_mail"] = PhotonGameServer.MailWaiting(Text(request, "uuid")),
             };
             return reply;
         }

@@ -230,7 +230,16 @@ namespace StandInServer
             return Json(new Dictionary<string, object> { { "mails", list } });
         }
 
-        // status 1 online, 2 in a room.
+        // The mail held for the player with this uuid (system mail and friendship requests to them).
+        public static int MailWaiting(string uuid)
+        {
+            lock (gate)
+            {
+                return mails.Count(m => m.To.Uuid == uuid);
+            }
+        }
+
+        // status 0 online, 1 in a room (GameFriend, FriendToInvate).
         private static string FriendsJson(Player me)
         {
             List<object> online = new List<object>();
@@ -246,7 +255,7 @@ namespace StandInServer
                 else if (me.Friends.Contains(p.Id) && p.Connections > 0)
                 {
                     bool playing = rooms.Values.Any(r => r.Sessions.Any(x => x != null && x.Player == p));
-                    item["status"] = playing ? 2 : 1;
+                    item["status"] = playing ? 1 : 0;
                     online.Add(item);
                 }
                 else if (me.Friends.Contains(p.Id))
