@@ -1,6 +1,6 @@
 // Stand-in for Unity's Component, Behaviour and MonoBehaviour: parts of a GameObject; a
 // MonoBehaviour gets its messages (Awake, OnEnable, Start, Update, OnDisable, OnDestroy) from
-// the engine stand-in's loop, and runs coroutines and Invoke there.
+// the engine stand-in's loop, and runs coroutines there.
 using System;
 using System.Collections;
 
@@ -26,19 +26,9 @@ namespace UnityEngine
             destroyed = false;
         }
 
-        public Component GetComponent(Type type)
-        {
-            return gameObject.GetComponent(type);
-        }
-
         public T GetComponent<T>()
         {
             return gameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(string type)
-        {
-            return gameObject.GetComponent(type);
         }
 
         public Component[] GetComponents(Type type)
@@ -46,29 +36,9 @@ namespace UnityEngine
             return gameObject.GetComponents(type);
         }
 
-        public T[] GetComponents<T>()
-        {
-            return gameObject.GetComponents<T>();
-        }
-
         public T GetComponentInChildren<T>()
         {
             return gameObject.GetComponentInChildren<T>();
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return gameObject.GetComponentInChildren(type);
-        }
-
-        public T[] GetComponentsInChildren<T>()
-        {
-            return gameObject.GetComponentsInChildren<T>();
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
-        {
-            return gameObject.GetComponentsInChildren<T>(includeInactive);
         }
 
         public AudioSource audio
@@ -159,30 +129,7 @@ namespace UnityEngine
 
         public void StopCoroutine(string methodName)
         {
-            Engine.StopCoroutines(this, methodName, null);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Engine.StopCoroutines(this, null, routine);
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                routine.stopped = true;
-            }
-        }
-
-        public void Invoke(string methodName, float time)
-        {
-            Engine.Invoke(this, methodName, time);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
+            Engine.StopCoroutines(this, methodName);
         }
     }
 }

@@ -152,8 +152,7 @@ namespace UnityEngine
     public enum SystemLanguage
     {
         English,
-        Russian,
-        Unknown
+        Russian
     }
 
     public static class Application

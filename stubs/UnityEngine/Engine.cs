@@ -1,6 +1,6 @@
 // The engine stand-in's player loop: it sends MonoBehaviour messages, steps coroutines and
-// Invoke timers, and processes Destroy, one frame at a time with a real deltaTime, as Unity
-// does. An exception in one callback is logged and the loop goes on.
+// processes Destroy, one frame at a time with a real deltaTime, as Unity does. An exception in
+// one callback is logged and the loop goes on.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -20,13 +20,6 @@ namespace UnityEngine
             public int advancedFrame = -1;
         }
 
-        private class Timer
-        {
-            public MonoBehaviour owner;
-            public string methodName;
-            public float due;
-        }
-
         private class Pending
         {
             public Object target;
@@ -35,7 +28,6 @@ namespace UnityEngine
 
         private static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         private static readonly List<Routine> routines = new List<Routine>();
-        private static readonly List<Timer> timers = new List<Timer>();
         private static readonly List<Pending> destroyQueue = new List<Pending>();
         private static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
         private static readonly Stopwatch clock = Stopwatch.StartNew();
@@ -59,7 +51,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>One frame: Start of new behaviours, Invoke timers, Update, coroutines, end of frame, Destroy.</summary>
+        /// <summary>One frame: Start of new behaviours, Update, coroutines, end of frame, Destroy.</summary>
         public static void Frame(float deltaTime)
         {
             lastFrame = clock.Elapsed.TotalSeconds;
@@ -76,17 +68,6 @@ namespace UnityEngine
                     if (start != null)
                     {
                         StartCoroutine(b, start, "Start");
-                    }
-                }
-            }
-
-            foreach (Timer t in timers.ToArray())
-            {
-                if (t.due <= Time.time && timers.Remove(t))
-                {
-                    if (!t.owner.destroyed)
-                    {
-                        Send(t.owner, t.methodName);
                     }
                 }
             }
@@ -115,7 +96,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Unloads the whole scene, kept objects too, and forgets every pending routine, timer and Destroy, as a fresh start of the player.</summary>
+        /// <summary>Unloads the whole scene, kept objects too, and forgets every pending routine and Destroy, as a fresh start of the player.</summary>
         public static void Reset()
         {
             foreach (GameObject go in GameObject.All)
@@ -124,7 +105,6 @@ namespace UnityEngine
             }
             behaviours.Clear();
             routines.Clear();
-            timers.Clear();
             destroyQueue.Clear();
             quitRequested = false;
         }
@@ -176,8 +156,7 @@ namespace UnityEngine
             {
                 Send(b, "OnDestroy");
             }
-            StopCoroutines(b, null, null);
-            timers.RemoveAll(t => t.owner == (object)b);
+            StopCoroutines(b, null);
             behaviours.Remove(b);
         }
 
@@ -200,7 +179,7 @@ namespace UnityEngine
                     {
                         Send(b, "OnDisable");
                     }
-                    StopCoroutines(b, null, null);
+                    StopCoroutines(b, null);
                 }
             }
             foreach (Transform child in go.transform.Children)
@@ -301,7 +280,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (r.handle.stopped || r.owner.destroyed)
+                if (r.owner.destroyed)
                 {
                     Finish(r);
                     continue;
@@ -373,20 +352,15 @@ namespace UnityEngine
             routines.Remove(r);
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, string methodName, IEnumerator routine)
+        internal static void StopCoroutines(MonoBehaviour owner, string methodName)
         {
             foreach (Routine r in routines.ToArray())
             {
-                if (r.owner == (object)owner && (methodName == null || r.methodName == methodName) && (routine == null || r.stack.ToArray()[r.stack.Count - 1] == routine))
+                if (r.owner == (object)owner && (methodName == null || r.methodName == methodName))
                 {
                     Finish(r);
                 }
             }
-        }
-
-        internal static void Invoke(MonoBehaviour owner, string methodName, float time)
-        {
-            timers.Add(new Timer { owner = owner, methodName = methodName, due = Time.time + time });
         }
     }
 
@@ -397,7 +371,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal bool done;
-        internal bool stopped;
     }
 
     public sealed class WaitForSeconds : YieldInstruction

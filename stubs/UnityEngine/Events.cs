@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Events: UnityEvent keeps its listeners and Invoke calls them.
+// Stand-in for Unity's UnityEngine.Events: UnityEvent keeps the listeners added to it.
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -12,14 +12,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call)
         {
             listeners.Add(call);
-        }
-
-        public void Invoke()
-        {
-            foreach (UnityAction call in listeners.ToArray())
-            {
-                call();
-            }
         }
     }
 }

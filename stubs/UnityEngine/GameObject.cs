@@ -12,10 +12,6 @@ namespace UnityEngine
         private bool activeSelfValue = true;
         internal bool dontDestroyOnLoad;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -36,7 +32,6 @@ namespace UnityEngine
 
         public string tag { get; set; }
         public Transform transform { get; private set; }
-        public GameObject gameObject { get { return this; } }
 
         public bool activeSelf
         {
@@ -136,26 +131,9 @@ namespace UnityEngine
             return (T)(object)GetComponent(typeof(T));
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-            {
-                if (!c.destroyed && c.GetType().Name == type)
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
         public Component[] GetComponents(Type type)
         {
             return components.FindAll(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return Array.ConvertAll(GetComponents(typeof(T)), c => (T)(object)c);
         }
 
         public Component GetComponentInChildren(Type type)

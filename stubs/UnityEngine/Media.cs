@@ -5,8 +5,7 @@ namespace UnityEngine
     public enum AudioRolloffMode
     {
         Logarithmic,
-        Linear,
-        Custom
+        Linear
     }
 
     public class Animation : Behaviour
@@ -45,11 +44,6 @@ namespace UnityEngine
         public void Play()
         {
             playedFrame = Time.frameCount;
-        }
-
-        public void Stop()
-        {
-            playedFrame = -1;
         }
     }
 }

@@ -13,11 +13,6 @@ namespace UnityEngine
 
         public string name { get; set; }
 
-        public int GetInstanceID()
-        {
-            return instanceId;
-        }
-
         public override string ToString()
         {
             return (name ?? string.Empty) + " (" + GetType().FullName + ")";
@@ -124,15 +119,6 @@ namespace UnityEngine
             }
             Object copy = (Object)original.MemberwiseClone();
             copy.name = original.name + "(Clone)";
-            return copy;
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object copy = Instantiate(original);
-            GameObject go = copy as GameObject ?? ((Component)copy).gameObject;
-            go.transform.position = position;
-            go.transform.rotation = rotation;
             return copy;
         }
 

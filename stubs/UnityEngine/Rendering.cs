@@ -7,9 +7,7 @@ namespace UnityEngine
     public enum FontStyle
     {
         Normal,
-        Bold,
-        Italic,
-        BoldAndItalic
+        Italic
     }
 
     public class Camera : Behaviour

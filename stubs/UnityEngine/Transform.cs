@@ -67,11 +67,6 @@ namespace UnityEngine
             this.eulerAngles = this.eulerAngles + eulerAngles;
         }
 
-        public void Rotate(float xAngle, float yAngle, float zAngle)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle));
-        }
-
         /// <summary>Exact for a unit axis along x, y or z (the only kind the scripts pass).</summary>
         public void Rotate(Vector3 axis, float angle)
         {
@@ -92,19 +87,6 @@ namespace UnityEngine
         public int childCount
         {
             get { return children.Count; }
-        }
-
-        public Transform Find(string name)
-        {
-            string[] parts = name.Split(new char[] { '/' }, 2);
-            foreach (Transform child in children)
-            {
-                if (child.gameObject.name == parts[0])
-                {
-                    return parts.Length == 1 ? child : child.Find(parts[1]);
-                }
-            }
-            return null;
         }
 
         public void SetParent(Transform parent)

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.UI (uGUI): the widgets are components that hold their state;
-// nothing is drawn, and Button.onClick is a real event that fires its listeners when invoked.
+// nothing is drawn, and Button.onClick keeps the listeners added to it.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -7,7 +7,6 @@ namespace UnityEngine.UI
     public class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
-        public Material material { get; set; }
 
         public RectTransform rectTransform
         {
