@@ -78,7 +78,7 @@ public class HttpBackendTests : IDisposable
     }
 
     /// <summary>A call to the backend made by another client, or by this device before a reinstall.</summary>
-    private static JsonNode Post(int port, string path, object body)
+    internal static JsonNode Post(int port, string path, object body)
     {
         string json = System.Text.Json.JsonSerializer.Serialize(body);
         HttpResponseMessage reply = http.PostAsync("http://127.0.0.1:" + port + path, new StringContent(json, Encoding.UTF8)).Result;

@@ -1,8 +1,9 @@
 // Online money games, mail, friends and in-game chat through the Photon stand-in server. The game
-// runs as the program joins it (Scene.StartMain, PhotonMultiplayerController with MultiPlayerAssigner
-// on a GameObject); the other players are the game's own CustomServer.Client driven by the test, since
-// a second GameMainLogic in one process would share the statics (AFJsonRpc.UUID, MainSettings) and
-// the assigners would all find the first one.
+// runs as the program joins it (SingleGame online: PhotonMultiplayerController with MultiPlayerAssigner,
+// AFJsonRpc, DurakUtils and CardsGenerator on GameObjects, the views' answers, the human's moves);
+// the other players are the game's own CustomServer.Client driven by the test (OtherPlayer.Play),
+// since a second GameMainLogic in one process would share the statics (AFJsonRpc.UUID, MainSettings)
+// and the assigners would all find the first one.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,14 +18,22 @@ public sealed class OtherPlayer
 {
     public static readonly List<OtherPlayer> All = new List<OtherPlayer>();
     public readonly Client Client;
+    public readonly string Uuid;
     public readonly List<string> Got = new List<string>();
+    private readonly Queue<string> inbox = new Queue<string>();
     public string Status = string.Empty;
+    public bool Transfers;
+    private string[] table;
+    private string echo;
+    private bool taken;
+    private int moves;
 
     public OtherPlayer(string name, string uuid = null)
     {
-        Client = new Client(uuid ?? Guid.NewGuid().ToString("N"));
+        Uuid = uuid ?? Guid.NewGuid().ToString("N");
+        Client = new Client(Uuid);
         Client.OnConnectStatusChanged += a => Status = (string)a[0];
-        Client.OnDataReceived += a => Got.Add((string)a[0]);
+        Client.OnDataReceived += a => { Got.Add((string)a[0]); inbox.Enqueue((string)a[0]); };
         All.Add(this);
         Client.Connect();
         OnlineTests.Run(() => Status == "Connected");
@@ -56,6 +65,67 @@ public sealed class OtherPlayer
         OnlineTests.Run(() => Status == "Connected" || Got.Any(g => g.StartsWith("4|0")));
     }
 
+    /// <summary>
+    /// Plays its seat from the server's snapshots, once the echo of its last move is back: as the
+    /// defender it transfers (when it may), beats the first open card with its lowest card that
+    /// beats it, or takes; as the attacker it opens a round with its lowest card and passes once
+    /// all is beaten or taken, or when the throw-in comes to it.
+    /// </summary>
+    public void Play()
+    {
+        while (inbox.Count > 0)
+        {
+            string[] f = inbox.Dequeue().Split('|');
+            echo = echo != null && echo.Split(' ').Contains(f[0]) ? null : echo;
+            taken = f[0] == "34" || (taken && f[0] != "33" && f[0] != "30");
+            moves = f[0] == "30" ? 0 : moves;
+            table = f[0].Length == 2 && f[0][0] == '3' ? f : f[0] == "50" ? null : table;
+        }
+        if (table == null || echo != null)
+        {
+            return;
+        }
+        string[] t = table;
+        table = null;
+        int me = int.Parse(t[2]), active = int.Parse(t[9]), defender = int.Parse(t[10]), trump = int.Parse(t[7]);
+        List<int> hand = Cards(t[6]).OrderBy(c => (c / 13 == trump ? 100 : 0) + c % 13).ToList();
+        List<int> open = Cards(t[12]);
+        if (defender == me && open.Count > 0 && !taken)
+        {
+            int[] counts = Cards(t[13]).ToArray();
+            int next = Enumerable.Range(1, counts.Length).Select(i => (me + i) % counts.Length).First(i => counts[i] > 0);
+            int same = hand.FirstOrDefault(c => c % 13 == open[0] % 13, -1);
+            int beat = hand.FirstOrDefault(c => (c / 13 == open[0] / 13 && c % 13 > open[0] % 13) || (c / 13 == trump && open[0] / 13 != trump), -1);
+            if (Transfers && t[11].Length == 0 && same >= 0 && counts[next] > open.Count)
+            {
+                Move("35", "15|" + same.ToString("D2") + "|0");
+            }
+            else
+            {
+                Move(beat < 0 ? "34" : "32", beat < 0 ? "14" : "12|" + open[0].ToString("D2") + "|" + beat.ToString("D2"));
+            }
+        }
+        else if (active == me && defender != me && (t[0] == "30" || t[0] == "33"))
+        {
+            Move("31", "11|" + hand[0].ToString("D2"));
+        }
+        else if (active == me && defender != me && ((t[0] == "32" && open.Count == 0) || t[0] == "34" || t[0] == "37" || t[0] == "38"))
+        {
+            Move("37 38", "13");
+        }
+    }
+
+    private void Move(string answers, string command)
+    {
+        echo = answers;
+        Client.OpCustom(command + "|" + moves++);
+    }
+
+    private static List<int> Cards(string codes)
+    {
+        return Enumerable.Range(0, codes.Length / 2).Select(i => int.Parse(codes.Substring(2 * i, 2))).ToList();
+    }
+
     /// <summary>Creates a room of its own (1, then 2) and returns its id.</summary>
     public string Create(int players, int bet, int cards, string withFriends = "0")
     {
@@ -69,7 +139,7 @@ public sealed class OtherPlayer
 public class OnlineTests : IDisposable
 {
     private const string Host = "game-server.example:4530";
-    private readonly GameMainLogic logic;
+    private readonly SingleGame table;
     private readonly MainGameController game;
     private readonly List<LogicEventArgs> events = new List<LogicEventArgs>();
     private MoneyGameCollection moneyGames;
@@ -78,13 +148,13 @@ public class OnlineTests : IDisposable
 
     public OnlineTests(Servers servers)
     {
-        logic = Scene.StartMain();
-        new GameObject("JsonRpc").AddComponent<AFJsonRpc>();
-        GameObject network = new GameObject("Network");
-        network.AddComponent<PhotonMultiplayerController>();
-        network.AddComponent<MultiPlayerAssigner>();
-        Scene.Frames(1);
-        game = (MainGameController)logic.Controller;
+        table = new SingleGame(online: true);
+        table.Service = () =>
+        {
+            ServiceOthers();
+            System.Threading.Thread.Sleep(2);
+        };
+        game = table.C;
         game.UserName = "Anna";
         game.OnGlobalEvent += Record;
         Do("end_canvas_activated");
@@ -105,12 +175,18 @@ public class OnlineTests : IDisposable
     {
         Assert.True(Scene.RunUntil(() =>
         {
-            foreach (OtherPlayer other in OtherPlayer.All)
-            {
-                other.Client.Service();
-            }
+            ServiceOthers();
             return condition();
         }, 600, deltaTime));
+    }
+
+    private static void ServiceOthers()
+    {
+        foreach (OtherPlayer other in OtherPlayer.All)
+        {
+            other.Client.Service();
+            other.Play();
+        }
     }
 
     // The views' side: collections get their listeners, events are kept for the asserts.
@@ -173,32 +249,88 @@ public class OnlineTests : IDisposable
         Run(() => events.Any(e => e.EventName == "on_show_moneygames"));
     }
 
-    /// <summary>The game creates a two-player room and waits in it, as the lobby's "create" does.</summary>
-    private void CreateRoom()
+    /// <summary>The game creates a room (25 coins, 36 cards) and waits in it, as the lobby's "create" does.</summary>
+    private void CreateRoom(int players = 2, MainGameController.GameType type = MainGameController.GameType.ThrowIn)
     {
         EnterMoneyLobby();
         Click("create");
-        Do("end_canvas_activated");
-        Do("end_set_count_players", 0);
+        table.Step();
+        Do("end_set_game_type", (int)type);
+        Do("end_set_count_players", players - 2);
         Do("end_set_count_bet", 0);
         Do("end_set_count_cards", 0);
         Click("play");
-        Run(() => game.Active is InitMultiplayer);
-        Do("end_canvas_activated");
-        Do("end_message_hide_delay");
-        Do("end_cards_generate");
-        Assert.IsType<StartMultiplayer>(game.Active);
-        Do("end_refresh_deck");
-        Run(() => game.Active is FillRoom, 0.5f);
+        Assert.True(table.RunUntil(() => game.Active is FillRoom));
     }
 
     private OtherPlayer JoinedRoom()
     {
-        CreateRoom();
-        OtherPlayer boris = new OtherPlayer("Boris");
-        boris.EnterRoom("222|" + game.RoomUuid + "|1", Host);
+        return JoinedRoom(2)[0];
+    }
+
+    private OtherPlayer[] JoinedRoom(int players, MainGameController.GameType type = MainGameController.GameType.ThrowIn)
+    {
+        CreateRoom(players, type);
+        OtherPlayer[] others = new[] { "Boris", "Vera", "Gleb" }.Take(players - 1).Select(name => new OtherPlayer(name)).ToArray();
+        foreach (OtherPlayer other in others)
+        {
+            other.EnterRoom("222|" + game.RoomUuid + "|-1", Host);
+        }
         Run(() => game.Active is ReadyPlayers);
-        return boris;
+        return others;
+    }
+
+    /// <summary>Everyone in the room presses ready; the server deals and the game's blocks take the deal.</summary>
+    private OtherPlayer[] Dealt(int players = 2, MainGameController.GameType type = MainGameController.GameType.ThrowIn)
+    {
+        OtherPlayer[] others = JoinedRoom(players, type);
+        Do("btn_ActionButton");
+        foreach (OtherPlayer other in others)
+        {
+            other.Ask("9", "9|1");
+        }
+        Assert.True(table.RunUntil(() => game.Active is AttackStepMultiplayer));
+        return others;
+    }
+
+    private bool Over()
+    {
+        return game.Active is GameOverMultiplayer;
+    }
+
+    /// <summary>A player's coins as the money lobby gets them from the server (6).</summary>
+    private static int Balance(string uuid)
+    {
+        OtherPlayer lobby = new OtherPlayer("lobby", uuid);
+        int balance = int.Parse(lobby.Ask("6", "6|1").Split('|')[3]);
+        lobby.Client.Disconnect();
+        OtherPlayer.All.Remove(lobby);
+        return balance;
+    }
+
+    [Fact]
+    public void SpecialAbilitiesAreBoughtWithTicketsAndShowTheServersCards()
+    {
+        HttpBackendTests.Post(MainSettings.INFO_PORT, "/store/receipt/", new { id = 1, uuid = game.DeviceId, game = "", store = "gp",
+            receipt = new { orderId = Guid.NewGuid().ToString(), productId = "ru.evrevex.durak.50tickets" } });
+        SpecialAbilitiesView view = SpecialAbilitiesTests.View();
+        OtherPlayer boris = Dealt()[0];
+        Assert.True(table.RunUntil(() => game.drop.Count > 0 && game.Active is AttackStepMultiplayer && game.currentPlayer == table.Human && game.tableCards.Count == 0));
+        Dictionary<int, ISpecialAbility> abilities = game.specAbilitiesController.abilities;
+
+        view.OnClickBtn(2);
+        Run(() => view.getTopCardView.content.activeSelf && !view.infoAnim.isPlaying);
+        view.OnClickBtn(1);
+        Run(() => abilities[1].IsRefreshed && !view.infoAnim.isPlaying);
+        view.OnClickBtn(0);
+        Run(() => abilities[0].IsRefreshed);
+
+        Assert.Equal(46, game.Tickets);
+        Assert.NotEqual(string.Empty, view.getTopCardView.valueText[0].text);
+        string borisHand = boris.Got.Last(g => g.StartsWith("3")).Split('|')[6];
+        Assert.Equal(Enumerable.Range(0, borisHand.Length / 2).Select(i => DurakUtils.GetCardId(borisHand.Substring(2 * i, 2))),
+            ((GetOpponentCardsAbility)abilities[1]).opponentsCardsId[1]);
+        Assert.Equal(game.drop.cards.Select(c => c.CardId).OrderBy(id => id), ((GetDropAbility)abilities[0]).dropCardsId.OrderBy(id => id));
     }
 
     [Fact]
@@ -223,16 +355,88 @@ public class OnlineTests : IDisposable
     }
 
     [Fact]
-    public void ARoomIsCreatedJoinedAndBothPlayersGetReady()
+    public void AMoneyGameIsPlayedFromReadyToGameOverAndTheBetChangesHands()
     {
-        OtherPlayer boris = JoinedRoom();
-        Run(() => Saw("on_show_waiting_players", "0/2"));
+        OtherPlayer boris = Dealt()[0];
 
-        events.Clear();
+        Assert.True(table.RunUntil(Over));
+
+        Assert.Contains(boris.Got, g => g.StartsWith("33|"));
+        Assert.StartsWith("50|1|1|", boris.Got.Last());
+        int durak = game.DurakMultiplayerIndex;
+        Assert.Equal(durak == 0 ? 975 : 1025, Balance(game.DeviceId));
+        Assert.Equal(durak == 1 ? 975 : 1025, Balance(boris.Uuid));
+    }
+
+    [Fact]
+    public void ATransferableGamePassesTheAttackOnWithACardOfTheSameRank()
+    {
+        OtherPlayer boris = Dealt(2, MainGameController.GameType.Transferable)[0];
+        boris.Transfers = true;
+        int transfers = 0;
+        table.OnEvent = (name, args) => transfers += game.Active is SwitchReflectPlayerBlock && name == "on_set_timer_color" ? 1 : 0;
+
+        Assert.True(table.RunUntil(Over));
+
+        Assert.True(transfers > 0);
+        Assert.Equal(transfers, boris.Got.Count(g => g.StartsWith("35|")));
+    }
+
+    [Fact]
+    public void AThreePlayerGameGoesOnAfterThePlayerWhoGoesOutFirstGetsTheBet()
+    {
+        OtherPlayer[] others = Dealt(3);
+
+        Assert.True(table.RunUntil(Over));
+
+        List<string> got = others[0].Got;
+        int first = got.FindIndex(g => g.StartsWith("51|"));
+        Assert.True(first >= 0);
+        Assert.Equal("25", got[first].Split('|')[4]);
+        Assert.Contains(got.Skip(first), g => g.StartsWith("33|"));
+        Assert.Matches(@"^50\|1\|\d\|\d\|\d\|0\|", got.Last());
+    }
+
+    [Fact]
+    public void ContinueAfterGameOverDealsANewGame()
+    {
+        OtherPlayer boris = Dealt()[0];
+        Assert.True(table.RunUntil(Over));
+
+        Do("btn_GameContinue");
+        Assert.True(table.RunUntil(() => game.Active is ReadyPlayers));
         Do("btn_ActionButton");
         boris.Ask("9", "9|1");
-        Run(() => boris.Got.Contains("60|1|1|11") && Saw("on_refresh_waiting_players", "2/2"));
-        Assert.IsType<ReadyPlayers>(game.Active);
+
+        Assert.True(table.RunUntil(() => game.Active is AttackStepMultiplayer));
+        Assert.Equal(2, boris.Got.Count(g => g.StartsWith("30|")) + 1);
+        Assert.Equal(6, game.players[0].Hand.Count);
+        Assert.Equal(24, game.deck.Count);
+    }
+
+    [Fact]
+    public void ALostConnectionInAGameRejoinsTheTableAndTheGameGoesOn()
+    {
+        OtherPlayer boris = Dealt()[0];
+        Assert.True(table.RunUntil(() => game.drop.Count > 0 && game.Active is AttackStepMultiplayer));
+
+        game.DoGlobalEvent(this, "on_server_disconnect");
+        Assert.True(table.RunUntil(() => game.Active is SyncMultiplayer));
+
+        Assert.True(table.RunUntil(Over));
+        Assert.Equal(0, game.deck.Count);
+    }
+
+    [Fact]
+    public void TheOtherPlayerLeavingAGameEndsItWithTheLeaverAsTheLoser()
+    {
+        OtherPlayer boris = Dealt()[0];
+
+        boris.Client.OpCustom("3");
+
+        Assert.True(table.RunUntil(Over));
+        Assert.Equal(1, game.DurakMultiplayerIndex);
+        Assert.Equal(1025, Balance(game.DeviceId));
     }
 
     [Fact]
@@ -314,7 +518,8 @@ public class OnlineTests : IDisposable
 
         Do("mod_accept_game_invate", new object[] { push });
 
-        Assert.Equal("52|1|2|2|0|Gleb,Anna|avatar,|1", gleb.Wait("52|1|2"));
+        // Joined straight from the push, without the lobby's connect (0), the server has no name for this device yet.
+        Assert.Equal("52|1|2|2|0|Gleb,|avatar,|1", gleb.Wait("52|1|2"));
         Run(() => game.Active is InitMultiplayer);
         Assert.Equal(1, game.GameBetCount);
     }

@@ -77,7 +77,8 @@ public sealed class Servers : IDisposable
         string dir = AppContext.BaseDirectory;
         string config = new DirectoryInfo(dir).Parent.Name;
         string dll = Path.GetFullPath(Path.Combine(dir, "..", "..", "..", "..", "stubs", "server", "bin", config, "net10.0", "StandInServer.dll"));
-        ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + dll + "\"")
+        // A fixed shuffle, so that each room's first online game is the same on every run.
+        ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + dll + "\" --seed 1")
         {
             RedirectStandardOutput = true,
             UseShellExecute = false,

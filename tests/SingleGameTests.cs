@@ -1,7 +1,8 @@
 // The single game through MainGameController as GameMainLogic creates it, with CardsGenerator on a
 // GameObject as in the game. SingleGame gives the answers the views would give (TableView,
 // HandsController, DeckView, DropView, SystemMessageView, CanvasActivatorController, ads) one frame
-// after each on_* event, and plays the human's moves as TableView would apply them.
+// after each on_* event, and plays the human's moves as TableView would apply them; online, the
+// scene also holds the Photon controller, AFJsonRpc and the card table (OnlineTests).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,10 +19,13 @@ public sealed class SingleGame
     private readonly HashSet<Card> shownAttack = new HashSet<Card>();
     private readonly HashSet<Card> shownDefense = new HashSet<Card>();
     private readonly int seed;
+    private static bool cardTable;
     public Action<string, object[]> OnEvent = delegate { };
+    public Action Service = delegate { };
+    public float DeltaTime = 1.6f;
 
     /// <summary>A fresh program start, or (resume) a restart of the program on the saved settings.</summary>
-    public SingleGame(int seed = 1, bool resume = false)
+    public SingleGame(int seed = 1, bool resume = false, bool online = false)
     {
         this.seed = seed;
         GameMainLogic logic;
@@ -36,12 +40,33 @@ public sealed class SingleGame
             logic = Scene.StartMain();
         }
         new GameObject("CardsGenerator").AddComponent<CardsGenerator>();
+        if (online)
+        {
+            // A device of its own for each test, so the servers' per-uuid state starts fresh.
+            new GameObject("JsonRpc").AddComponent<AFJsonRpc>();
+            AFJsonRpc.uuid = Guid.NewGuid().ToString("N");
+            GameObject network = new GameObject("Network");
+            network.AddComponent<PhotonMultiplayerController>();
+            network.AddComponent<MultiPlayerAssigner>();
+            CardTable();
+            DeltaTime = 0.05f;
+        }
         C = (MainGameController)logic.Controller;
         C.OnGlobalEvent += Answer;
         Scene.Frames(1);
     }
 
     public IPlayer Human { get { return C.players[C.HumanPlayerIndex]; } }
+
+    /// <summary>DurakUtils (in the game's scene) fills its static card table in Start, once per process.</summary>
+    public static void CardTable()
+    {
+        if (!cardTable)
+        {
+            cardTable = true;
+            new GameObject("utils").AddComponent<DurakUtils>();
+        }
+    }
 
     public void Send(params object[] message)
     {
@@ -96,7 +121,8 @@ public sealed class SingleGame
         {
             HumanMove();
         }
-        Scene.Frames(1, 1.6f);
+        Service();
+        Scene.Frames(1, DeltaTime);
     }
 
     private void Later(params object[] message)
@@ -125,7 +151,7 @@ public sealed class SingleGame
                 {
                     Later("mod_message_show", new object[0]);
                 }
-                else if (first == "game_over_single")
+                else if (first == "game_over_single" || first == "game_over_multiplayer")
                 {
                     Later("end_message_show", new object[0]);
                 }
@@ -152,6 +178,9 @@ public sealed class SingleGame
             case "on_hand_refresh":
             case "on_hand_take_cards":
                 Later("end_hands_draw", new object[0]);
+                break;
+            case "on_deck_fast_refresh":
+                Later("end_refresh_fast_deck");
                 break;
             case "on_trump_card_refresh":
                 Later("end_refresh_trump_card", new object[0]);
@@ -214,7 +243,8 @@ public sealed class SingleGame
         IPlayer human = Human;
         List<Card> hand = human.Hand.cards.OrderBy(c => c.IsTrumpCard).ThenBy(c => c.ValueInt).ToList();
         List<TablePair> table = C.tableCards.tablePair;
-        if (C.Active is AttackStepBlock && C.currentPlayer == human && hand.Count > 0)
+        bool online = C.MainGameMode == MainGameController.GameMode.Multiplayer;
+        if ((C.Active is AttackStepBlock || C.Active is AttackStepMultiplayer) && C.currentPlayer == human && hand.Count > 0)
         {
             Card card = table.Count == 0 ? hand[0] : hand.FirstOrDefault(c => !c.IsTrumpCard && table.Any(p => p.attackCard.ValueCard == c.ValueCard || (p.defenseCard != null && p.defenseCard.ValueCard == c.ValueCard)));
             if (card == null || table.Count >= C.MaxCountCard)
@@ -222,20 +252,25 @@ public sealed class SingleGame
                 Send("btn_ActionButton");
                 return;
             }
-            // TableView.AddCardToTable in the single game.
+            // TableView.AddCardToTable; online it also sends the card to the server.
             C.queueAttackCards.Enqueue(card);
+            if (online)
+            {
+                C.requestCmdCollection.Add(new object[] { 11, DurakUtils.GetServerCardId(card.CardId) });
+            }
             card.Collection.Remove(card);
             C.tableCards.Add(new TablePair(card));
-            if (table.Count > 1)
+            if (table.Count > 1 && !online)
             {
                 PlayerPrefs.SetString("saved_attack_queue", string.Join(",", C.queueAttackCards.Select(c => c.CardId)));
                 PlayerPrefs.Save();
             }
             RefreshTable();
         }
-        else if ((C.Active is DefenseStepBlock || C.Active is DefenseStepTransferableBlock) && C.reflectPlayer == human && !C.ReflectPlayerTake)
+        else if ((C.Active is DefenseStepBlock || C.Active is DefenseStepTransferableBlock || C.Active is DefenseStepMultiplayer
+            || C.Active is DefenseStepTransferableMultiplayer) && C.reflectPlayer == human && !C.ReflectPlayerTake)
         {
-            if (C.Active is DefenseStepTransferableBlock && table.All(p => p.defenseCard == null))
+            if ((C.Active is DefenseStepTransferableBlock || C.Active is DefenseStepTransferableMultiplayer) && table.All(p => p.defenseCard == null))
             {
                 IPlayer next = C.players[(human.PlayerIndex + 1) % C.players.Count];
                 Card same = hand.FirstOrDefault(c => c.ValueCard == table[0].attackCard.ValueCard && !c.IsUsedAsTicket && next.Hand.Count > table.Count);

@@ -1,6 +1,6 @@
-// Special abilities of online games (drop, opponents' cards, top card). The stand-in game server
-// does not deal or keep cards, so it does not serve commands 21/22; the tests hand the replies to
-// the controller as PhotonMultiplayerController does (QueuePut), in the form the code parses:
+// Special abilities of online games (drop, opponents' cards, top card): the rules of the controller
+// that a server-driven game (OnlineTests) does not reach; the tests hand the replies to the
+// controller as PhotonMultiplayerController does (QueuePut), in the form the code parses:
 // buy "21|result|id|tickets", refresh "22|result|id|seat|...|cards".
 using System.Collections.Generic;
 using System.Linq;
@@ -11,18 +11,6 @@ using Xunit;
 
 public class SpecialAbilitiesTests
 {
-    private static bool cardTable;
-
-    /// <summary>DurakUtils (in the game's scene) fills its static card table in Start, once per process.</summary>
-    private static void CardTable()
-    {
-        if (!cardTable)
-        {
-            cardTable = true;
-            new GameObject("utils").AddComponent<DurakUtils>();
-        }
-    }
-
     private static T Ui<T>(string name) where T : Component
     {
         return MenuTests.Ui<T>(name);
@@ -39,7 +27,7 @@ public class SpecialAbilitiesTests
         return view;
     }
 
-    private static SpecialAbilitiesView View()
+    internal static SpecialAbilitiesView View()
     {
         GameObject go = new GameObject("SpecialAbilities");
         SpecialAbilitiesView view = go.AddComponent<SpecialAbilitiesView>();
@@ -81,7 +69,7 @@ public class SpecialAbilitiesTests
     private static SpecialAbilitiesController Abilities(out MainGameController controller, int players = 2)
     {
         controller = (MainGameController)Scene.StartMain().Controller;
-        CardTable();
+        SingleGame.CardTable();
         Scene.Frames(1);
         controller.deck = new Deck();
         controller.deck.Add(new Card(0, 5, "card_0_5"));
@@ -90,44 +78,6 @@ public class SpecialAbilitiesTests
         abilities.SetActiveAbility(true);
         abilities.IsRefreshToFalse();
         return abilities;
-    }
-
-    [Fact]
-    public void AnOnlineGameBuysTheTopCardAndShowsItFromTheServerReplies()
-    {
-        MainGameController controller = (MainGameController)Scene.StartMain().Controller;
-        CardTable();
-        SpecialAbilitiesView view = View();
-        Scene.Frames(1);
-        controller.SetActiveLogic("initmultiplayer");
-        foreach (string answer in new[] { "end_canvas_activated", "end_cards_generate", "end_message_hide_delay" })
-        {
-            controller.Active.Do(answer);
-        }
-        SpecialAbilitiesController abilities = controller.specAbilitiesController;
-        // DrawMultiplayer turns the abilities on once the hands are dealt.
-        abilities.SetActiveAbility(true);
-        abilities.IsRefreshToFalse();
-        controller.Tickets = 5;
-        Sent(controller);
-
-        view.OnClickBtn(2);
-
-        Assert.Equal(new[] { "21|01|2" }, Sent(controller));
-        Assert.False(view.getTopCardView.button.interactable);
-        abilities.QueuePut("21|1|2|3");
-        Scene.Frames(1);
-        Assert.Equal(3, controller.Tickets);
-        Assert.True(view.getTopCardView.greenContur.enabled);
-        Assert.Equal(new[] { "22|2" }, Sent(controller));
-
-        abilities.QueuePut("22|1|2|0|0|14");
-        Scene.Frames(1);
-
-        Assert.True(view.getTopCardView.content.activeSelf);
-        Assert.Equal("3", view.getTopCardView.valueText[0].text);
-        Assert.Same(view.getTopCardView.suits[1], view.getTopCardView.suitImage[0].sprite);
-        Assert.True(view.getTopCardView.button.interactable);
     }
 
     [Fact]
@@ -198,24 +148,5 @@ public class SpecialAbilitiesTests
         abilities.IsRefreshToFalse();
         Assert.True(((SpecialAbility)abilities.abilities[2]).IsActive);
         Assert.Equal(string.Empty, ((GetTopCardAbility)abilities.abilities[2]).cardId);
-    }
-
-    [Fact]
-    public void RefreshRepliesListTheDropAndEachOpponentsCardsInLocalSeats()
-    {
-        SpecialAbilitiesController abilities = Abilities(out MainGameController controller, 3);
-        abilities.abilities[0].IsPurchased = abilities.abilities[1].IsPurchased = true;
-
-        abilities.QueuePut("22|1|0|0|0|14265");
-        // This player sits at server seat 1: group 0 is the seat before (local 2), group 2 the next (local 1).
-        abilities.QueuePut("22|1|1|1|0|0001,,5253");
-        abilities.QueuePut("22|0|1|1|0|");
-        Scene.Frames(3);
-
-        Assert.Equal(new[] { "card_1_1", "card_2_0" }, ((GetDropAbility)abilities.abilities[0]).dropCardsId);
-        List<List<string>> opponents = ((GetOpponentCardsAbility)abilities.abilities[1]).opponentsCardsId;
-        Assert.Equal(new[] { "card_0_0", "card_0_1" }, opponents[2]);
-        Assert.Equal(new[] { "card_4_13", "card_5_13" }, opponents[1]);
-        Assert.Empty(opponents[0]);
     }
 }

@@ -41,9 +41,15 @@ namespace StandInServer
                     Leave(s);
                     break;
                 case 4:
-                    // Moves are not kept, so the command counter starts again at 0.
+                    // Back in the room: in a running game the seat's snapshot of the last step
+                    // comes first, then the id its next move takes.
                     bool seated = room != null && room.Id == args[0];
-                    Answer(s, 4, seated ? 1 : 0, 0);
+                    Game game = seated ? room.Game : null;
+                    if (game != null)
+                    {
+                        Notify(s, (short)game.LastCode, Snapshot(game, seat, game.LastActive));
+                    }
+                    Answer(s, 4, seated ? 1 : 0, game == null ? 0 : game.NextMove[seat]);
                     break;
                 case 6:
                     Account account = Accounts.Get(me.Uuid);
@@ -51,6 +57,20 @@ namespace StandInServer
                     break;
                 case 9:
                     Ready(s, room, seat);
+                    break;
+                case 11:
+                case 12:
+                case 13:
+                case 14:
+                case 15:
+                    if (room != null && room.Game != null)
+                    {
+                        Move(room, seat, code, args);
+                    }
+                    break;
+                case 21:
+                case 22:
+                    Ability(s, room, seat, code, int.Parse(args[args.Length - 1]));
                     break;
                 case 80:
                 case 82:
@@ -152,7 +172,8 @@ namespace StandInServer
             return string.Join(",", items);
         }
 
-        // Answers 9 to the player, 60 (one flag per seat) to the room; once all are ready the room closes.
+        // Answers 9 to the player, 60 (one flag per seat) to the room; once all are ready the room
+        // closes and the game is dealt.
         private static void Ready(Session s, Room room, int seat)
         {
             if (room == null)
@@ -164,9 +185,10 @@ namespace StandInServer
             Answer(s, 9, 1);
             string flags = ReadyFlags(room);
             ForEachInRoom(room, (r, i) => Notify(r, 60, 1, i, flags));
-            if (room.Ready.All(r => r))
+            if (room.Ready.All(r => r) && room.Game == null)
             {
                 room.Closed = true;
+                Deal(room);
             }
         }
 

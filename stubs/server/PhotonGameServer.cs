@@ -1,7 +1,7 @@
 // Stand-in of the Photon game server: one TCP port on 127.0.0.1 serving the master and the game
 // rooms. It answers authorisation (230), ping (249), create room (227) and join room (226), and the
-// op-200 string commands (PhotonCommands.cs). Players, rooms, seats, mail and friends live in memory;
-// it does not deal or check moves.
+// op-200 string commands (PhotonCommands.cs) and the online game (PhotonGame.cs). Players, rooms,
+// seats, games, mail and friends live in memory.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,6 +38,8 @@ namespace StandInServer
         public Player[] Seats;
         public Session[] Sessions;
         public bool[] Ready;
+        public Game Game;
+        public int Games;
         public DateTime EmptySince = DateTime.MaxValue;
 
         public int Count
@@ -259,6 +261,11 @@ namespace StandInServer
             room.Sessions[seat] = s;
             room.EmptySince = DateTime.MaxValue;
             s.Room = room;
+            if (room.Game != null)
+            {
+                // Back in a running game: command 4 gives the table as it stands.
+                return;
+            }
             string names = string.Join(",", room.Seats.Select(p => p == null ? string.Empty : Clean(p.Name)));
             string avatars = string.Join(",", room.Seats.Select(p => p == null ? string.Empty : p.Avatar.Replace(",", "%2C")));
             ForEachInRoom(room, (r, i) => Notify(r, 52, 1, room.Count, room.Seats.Length, i, names, avatars, seat));
@@ -276,7 +283,8 @@ namespace StandInServer
             Notify(s, 60, 1, seat, ReadyFlags(room));
         }
 
-        // Leaving on purpose (command 3) frees the seat and tells the others (53).
+        // Leaving on purpose (command 3) frees the seat, opens the room again and tells the others
+        // (53); a player who still plays loses a running game, which ends for the others (50).
         private static void Leave(Session s)
         {
             Room room = s.Room;
@@ -285,6 +293,12 @@ namespace StandInServer
                 return;
             }
             int seat = Array.IndexOf(room.Sessions, s);
+            if (room.Game != null && !room.Game.Out.Contains(seat))
+            {
+                room.Sessions[seat] = null;
+                GameOver(room, seat, 1);
+            }
+            room.Closed = room.Game != null;
             room.Seats[seat] = null;
             room.Sessions[seat] = null;
             s.Room = null;

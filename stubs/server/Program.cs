@@ -2,7 +2,8 @@
 // Options: --photon-port N (default 4530), --photon-host NAME (the name rooms give for this server,
 // default game-server.example), --info-port N and --feedback-port N (the HTTP backend; defaults are
 // MainSettings.INFO_PORT and FEEDBACK_PORT), --salt TEXT (leaderboard signature salt; default the
-// client's, AFJsonRpc.salt).
+// client's, AFJsonRpc.salt), --seed N (the online games' shuffle: the same deal for each room's
+// first game, the next for its second; random when not given).
 using System;
 using System.Threading;
 
@@ -26,6 +27,7 @@ namespace StandInServer
                     case "--info-port": infoPort = int.Parse(args[i + 1]); break;
                     case "--feedback-port": feedbackPort = int.Parse(args[i + 1]); break;
                     case "--salt": salt = args[i + 1]; break;
+                    case "--seed": PhotonGameServer.Seed = int.Parse(args[i + 1]); break;
                 }
             }
 
