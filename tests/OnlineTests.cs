@@ -88,15 +88,16 @@ public sealed class OtherPlayer
         string[] t = table;
         table = null;
         int me = int.Parse(t[2]), active = int.Parse(t[9]), defender = int.Parse(t[10]), trump = int.Parse(t[7]);
-        List<int> hand = Cards(t[6]).OrderBy(c => (c / 13 == trump ? 100 : 0) + c % 13).ToList();
+        Func<int, int> rank = c => c >= 52 ? 13 : c % 13;
+        List<int> hand = Cards(t[6]).OrderBy(c => (c / 13 == trump ? 100 : 0) + rank(c)).ToList();
         List<int> open = Cards(t[12]);
         if (defender == me && open.Count > 0 && !taken)
         {
             int[] counts = Cards(t[13]).ToArray();
-            int next = Enumerable.Range(1, counts.Length).Select(i => (me + i) % counts.Length).First(i => counts[i] > 0);
-            int same = hand.FirstOrDefault(c => c % 13 == open[0] % 13, -1);
-            int beat = hand.FirstOrDefault(c => (c / 13 == open[0] / 13 && c % 13 > open[0] % 13) || (c / 13 == trump && open[0] / 13 != trump), -1);
-            if (Transfers && t[11].Length == 0 && same >= 0 && counts[next] > open.Count)
+            int next = Enumerable.Range(1, counts.Length - 1).Select(i => (me + i) % counts.Length).FirstOrDefault(i => counts[i] > 0, me);
+            int same = hand.FirstOrDefault(c => rank(c) == rank(open[0]), -1);
+            int beat = hand.FirstOrDefault(c => (c / 13 == open[0] / 13 && rank(c) > rank(open[0])) || (c / 13 == trump && open[0] / 13 != trump), -1);
+            if (Transfers && t[11].Length == 0 && same >= 0 && next != me && counts[next] > open.Count)
             {
                 Move("35", "15|" + same.ToString("D2") + "|0");
             }
