@@ -122,7 +122,7 @@ public sealed class OtherPlayer
         Client.OpCustom(command + "|" + moves++);
     }
 
-    private static List<int> Cards(string codes)
+    internal static List<int> Cards(string codes)
     {
         return Enumerable.Range(0, codes.Length / 2).Select(i => int.Parse(codes.Substring(2 * i, 2))).ToList();
     }
@@ -328,8 +328,8 @@ public class OnlineTests : IDisposable
 
         Assert.Equal(46, game.Tickets);
         Assert.NotEqual(string.Empty, view.getTopCardView.valueText[0].text);
-        string borisHand = boris.Got.Last(g => g.StartsWith("3")).Split('|')[6];
-        Assert.Equal(Enumerable.Range(0, borisHand.Length / 2).Select(i => DurakUtils.GetCardId(borisHand.Substring(2 * i, 2))),
+        List<int> borisHand = OtherPlayer.Cards(boris.Got.Last(g => g.StartsWith("3")).Split('|')[6]);
+        Assert.Equal(borisHand.Select(c => DurakUtils.GetCardId(c.ToString("D2"))),
             ((GetOpponentCardsAbility)abilities[1]).opponentsCardsId[1]);
         Assert.Equal(game.drop.cards.Select(c => c.CardId).OrderBy(id => id), ((GetDropAbility)abilities[0]).dropCardsId.OrderBy(id => id));
     }
@@ -410,7 +410,8 @@ public class OnlineTests : IDisposable
         boris.Ask("9", "9|1");
 
         Assert.True(table.RunUntil(() => game.Active is AttackStepMultiplayer));
-        Assert.Equal(2, boris.Got.Count(g => g.StartsWith("30|")) + 1);
+        // Boris's messages start at his second ready: the new game's deal.
+        Assert.Single(boris.Got, g => g.StartsWith("30|"));
         Assert.Equal(6, game.players[0].Hand.Count);
         Assert.Equal(24, game.deck.Count);
     }

@@ -216,8 +216,7 @@ namespace StandInServer
                 g.Step++;
                 ForEachInRoom(room, (r, j) => Notify(r, 51, 1, j, i, room.Bet, n, g.Step));
             }
-            bool beaten = !g.Taken;
-            NewRound(room, beaten && g.Hands[g.Defender].Count > 0 ? g.Defender : NextWithCards(g, g.Defender));
+            NewRound(room, !g.Taken && g.Hands[g.Defender].Count > 0 ? g.Defender : NextWithCards(g, g.Defender));
             Broadcast(room, 33, g.Attacker);
         }
 
