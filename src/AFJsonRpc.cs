@@ -487,7 +487,11 @@ public class AFJsonRpc : MonoBehaviour, IGameComponent  {
 		else
 		{
 			HTTPResponse response = request.Response;
-			if (response.StatusCode > 299)
+			if (response == null)
+			{
+				OnHttpError(10001, null);
+			}
+			else if (response.StatusCode > 299)
 			{
 				OnHttpError(response.StatusCode, null);
 			}
@@ -496,13 +500,21 @@ public class AFJsonRpc : MonoBehaviour, IGameComponent  {
 				try
 				{
 					JsonData data = JsonMapper.ToObject(response.DataAsText);
+					bool isError = false;
 					try
 					{
-						string status = (string) data["error"];
-						Debug.LogError(status);
-						OnJsonRpcError(data);
+						// A missing "error" key throws here and counts as a successful response.
+						isError = null != data["error"];
 					}
 					catch
+					{
+					}
+					if (isError)
+					{
+						Debug.LogError(data["error"].ToString());
+						OnJsonRpcError(data);
+					}
+					else
 					{
 
 						OnJsonRpcResponse(data);
@@ -563,7 +575,11 @@ public class AFJsonRpc : MonoBehaviour, IGameComponent  {
 		else
 		{
 			HTTPResponse response = request.Response;
-			if (response.StatusCode > 299)
+			if (response == null)
+			{
+				OnHttpError(10001, null);
+			}
+			else if (response.StatusCode > 299)
 			{
 				OnHttpError(response.StatusCode, null);
 			}
@@ -572,13 +588,21 @@ public class AFJsonRpc : MonoBehaviour, IGameComponent  {
 				try
 				{
 					JsonData dataj = JsonMapper.ToObject(response.DataAsText);
+					bool isError = false;
 					try
 					{
-						string status = (string) dataj["error"];
-						Debug.LogError(status);
-						OnJsonRpcError(dataj);
+						// A missing "error" key throws here and counts as a successful response.
+						isError = null != dataj["error"];
 					}
 					catch
+					{
+					}
+					if (isError)
+					{
+						Debug.LogError(dataj["error"].ToString());
+						OnJsonRpcError(dataj);
+					}
+					else
 					{
 						
 						OnJsonRpcResponse(dataj);
