@@ -64,8 +64,7 @@ public class AllWinnerRecordsView : GameComponentBase
     }
 
     /// <summary>
-    /// Row creation relies on views and the collection growing in step, so that Count - 1 indexes
-    /// the new view.
+    /// The new row's view is the last in views, so views.Count - 1 indexes it.
     /// </summary>
     private void HandleOnAdded(object[] args)
     {
@@ -90,7 +89,7 @@ public class AllWinnerRecordsView : GameComponentBase
         {
             // Key format "photo_200&index&nickname". The callback reads the index from the second
             // field and the nickname from the last.
-            string str = "photo_200&" + (collection.Count - 1) + "&" + record.Nickname;
+            string str = "photo_200&" + (views.Count - 1) + "&" + record.Nickname;
             
 
             MD5 md5 = new MD5();
@@ -106,7 +105,7 @@ public class AllWinnerRecordsView : GameComponentBase
 
             if(null!=texture)
             {
-                views[collection.Count - 1].SetImage(texture);
+                views[views.Count - 1].SetImage(texture);
             }
             else
                 downl.download(record.Url, OnDownloadFinished, new object[] { str, views });
