@@ -245,14 +245,14 @@ public class BeginStep : SocketResponseCmd
         }
 
         /// <summary>
-        /// The given index is translated from the server's seat order to local order before the
-        /// count is read.
+        /// The given index is in local order and is translated to the server's seat order, the order
+        /// HandHolding uses, before the count is read.
         /// </summary>
         public int GetCountCards(int indexPlayer)
         {
             int[] arrCounth = HandHolding;
 
-            int i = DurakUtils.IndexTranslator(indexPlayer, playerCount, 0, playerIndex);
+            int i = DurakUtils.IndexTranslatorAlt(indexPlayer, playerCount, 0, playerIndex);
 
             return arrCounth[i];
         }
