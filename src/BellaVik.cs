@@ -89,15 +89,18 @@ public class BellaVik : MonoBehaviour {
 			foreach(var key in Args.Keys)
 			{
 				// Only int, string, the listed array types and JsonData are written; a value of
-				// any other type, or null, is skipped or throws. String values are inserted
-				// without escaping.
+				// any other type, or null, is skipped or throws. String values are written as
+				// escaped JSON strings.
 				if (Args[key].GetType() == typeof(int))
 				{
 					args.Add(string.Format("\"{0}\":{1}", key, Args[key]));
 				}
 				if (Args[key].GetType() == typeof(string))
 				{
-					args.Add(string.Format("\"{0}\":\"{1}\"", key, Args[key]));
+					JsonWriter writer = new JsonWriter();
+					writer.Validate = false;
+					writer.Write((string)Args[key]);
+					args.Add(string.Format("\"{0}\":{1}", key, writer));
 				}
 				if (Args[key].GetType() == typeof(string[]) || Args[key].GetType() == typeof(int[]) || Args[key].GetType() == typeof(float[]) || Args[key].GetType() == typeof(double[]))
 				{
@@ -326,10 +329,10 @@ public class BellaVik : MonoBehaviour {
 		request.ContentType = "application/json";
 		request.Method = "POST";
 		
-		request.BeginGetRequestStream(new System.AsyncCallback(GetRequestStreamCallback), request);
-		
 		// Cleared by GetRequestCallback, which ends the PostWP8 wait loop.
 		isPostProcess = true;
+		request.BeginGetRequestStream(new System.AsyncCallback(GetRequestStreamCallback), request);
+		
 		StartCoroutine("PostWP8");
 	}
 	
@@ -341,12 +344,20 @@ public class BellaVik : MonoBehaviour {
 	{
 		HttpWebRequest request = (HttpWebRequest)ar.AsyncState;
 		
-		Stream postStream = request.EndGetRequestStream(ar);
-		// wp8Request must be set before WebRequest runs, or the callback throws here.
-		byte[] byteArray = Encoding.UTF8.GetBytes(wp8Request.ToPOST());
-		postStream.Write(byteArray, 0, byteArray.Length);
-		postStream.Close();
-		request.BeginGetResponse(new System.AsyncCallback(GetRequestCallback), request);
+		try
+		{
+			Stream postStream = request.EndGetRequestStream(ar);
+			// wp8Request must be set before WebRequest runs, or the callback throws here.
+			byte[] byteArray = Encoding.UTF8.GetBytes(wp8Request.ToPOST());
+			postStream.Write(byteArray, 0, byteArray.Length);
+			postStream.Close();
+			request.BeginGetResponse(new System.AsyncCallback(GetRequestCallback), request);
+		}
+		catch (Exception)
+		{
+			wp8Response = null;
+			isPostProcess = false;
+		}
 	}
 	
 	private void GetRequestCallback(IAsyncResult result)

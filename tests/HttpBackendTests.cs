@@ -196,11 +196,13 @@ public class HttpBackendTests : IDisposable
         Assert.Equal(1, PlayerPrefs.GetInt("ads_disable", 0));
     }
 
-    [Fact]
-    public void FeedbackIsSentOnTheFeedbackPort()
+    [Theory]
+    [InlineData("The cards are too small")]
+    [InlineData("The \"10\" of clubs looks like a \\ on small screens")]
+    public void FeedbackIsSentOnTheFeedbackPort(string text)
     {
         controller.SetActiveLogic("mail");
-        Click("input_area", "The cards are too small");
+        Click("input_area", text);
 
         Click("send_feedback");
 
