@@ -50,14 +50,16 @@ public class BellaVikRoulette : GameComponentBase
 				    try {
 						Debug.Log(" +++ " + apiresponse.Result.Result);
 						LitJson.JsonData jsonResponse = apiresponse.Result.ToJson();
+						bool isError = false;
 						try {
-							// A missing "error" key or a non-string value throws here, and that is
-							// treated as a successful response by the catch below.
-							String error = (String)jsonResponse["error"];
-							if(String.Empty == error || null == error || "" == error) {	OnJsonRpcResponse(jsonResponse);	}
-							else {	OnJsonRpcError(jsonResponse);	}
+							// A missing "error" key throws here, and that is treated as a successful
+							// response; a non-null error that is not an empty string is an RPC error.
+							LitJson.JsonData error = jsonResponse["error"];
+							isError = null != error && !(error.IsString && String.Empty == (String)error);
 						}
-						catch {	OnJsonRpcResponse(jsonResponse);	}
+						catch {}
+						if(isError) {	OnJsonRpcError(jsonResponse);	}
+						else {	OnJsonRpcResponse(jsonResponse);	}
 					}
 					catch (Exception e) {	OnHttpError(10000, e);	}
 					break;
