@@ -40,11 +40,11 @@ public class BetDualSliderController : MonoBehaviour, ISliderController
     }
     public void Init()
     {
-        leftKnob.SetRightEdge(7);
-        rightKnob.SetLeftEdge(1);
-
         leftEdgeIndex = PlayerPrefs.GetInt("leftEdgeIndex", 0);
         rightEdgeIndex = PlayerPrefs.GetInt("rightEdgeIndex", 8);
+
+        leftKnob.SetRightEdge(rightEdgeIndex - 1);
+        rightKnob.SetLeftEdge(leftEdgeIndex + 1);
 
         leftKnob.SetPoint(leftEdgeIndex);
         rightKnob.SetPoint(rightEdgeIndex);
