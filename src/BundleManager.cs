@@ -153,11 +153,14 @@ public class BundleManager : MonoBehaviour
 				ee = ee + 1;
 				info.Bundle = bundle;
 				ee = ee + 1;
-				loaded_assets.Add(info);
+				if (bundle != null) {
+					loaded_assets.Add(info);
+				}
 				ee = ee + 1;
 			} catch (Exception e) {
 				OnError(this, "Exception:" + e.Message + ":" + ee);
 			}
+			www = null;
 			// Raised even after an error, so info.Bundle may be null here.
 			OnAssetLoaded(this, info);
 		}
