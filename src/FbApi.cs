@@ -221,8 +221,8 @@ public class FbApi : MonoBehaviour {
 	{
 		Debug.Log ("APICallback " + result.Error);
 		Debug.Log ("result ->> " + result.Text);
-		// Ids are appended one after another with no separator. For example, ids "1" and "2" give
-		// "import|12".
+		// Ids are appended one after another, separated by ','. For example, ids "1" and "2" give
+		// "import|1,2".
 		String name = "import" + '|';
 		List<object> friends = Util.DeserializeJSONFriends (result.Text);
 		for (int i = 0; i < friends.Count; i++) {
@@ -230,7 +230,7 @@ public class FbApi : MonoBehaviour {
 			Dictionary<string, string> res = new Dictionary<string, string>();
 			res["id"] = (string)dict["id"];
 			Debug.Log(res["id"]);
-			name = name + res["id"];
+			name = name + (i > 0 ? "," : "") + res["id"];
 		} 
 		FbAuthStateChanged(this, name);
 	}
