@@ -128,6 +128,7 @@ public class InAppChatMsgView : MonoBehaviour
 
     public void Destroy()
     {
+        model.OnModelChange -= HandleOnModelChange;
         // Previews are destroyed at once, and the card after 0.1 seconds.
         while (previews.Count > 0)
         {
