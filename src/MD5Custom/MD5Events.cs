@@ -8,8 +8,7 @@ namespace MD5Custom
 	public class MD5ChangingEventArgs : EventArgs
 	{
 		/// <summary>
-		/// Neither constructor assigns this field, so NewData always stays null; the copied arrays
-		/// are local only.
+		/// Both constructors assign this field a copy of the data passed in.
 		/// </summary>
 		public readonly byte[] NewData;
 		/// <summary>
@@ -21,6 +20,7 @@ namespace MD5Custom
 			byte[] newData=new byte[data.Length];
 			for (int i=0; i<data.Length; i++)
 				newData[i]=data[i];
+			NewData=newData;
 		}
 		/// <summary>
 		/// MD5s the changing event arguments.
@@ -33,6 +33,7 @@ namespace MD5Custom
 			byte[] newData=new byte[data.Length];
 			for (int i=0; i<data.Length; i++)
 				newData[i]=(byte)data[i];
+			NewData=newData;
 		}
 	}
 
@@ -40,7 +41,7 @@ namespace MD5Custom
 	public class MD5ChangedEventArgs : EventArgs
 	{
 		/// <summary>
-		/// FingerPrint is set by both constructors, but NewData is never set here either.
+		/// FingerPrint and NewData are both set by both constructors.
 		/// </summary>
 		public readonly byte[] NewData;
 		public readonly string FingerPrint;
@@ -55,6 +56,7 @@ namespace MD5Custom
 			byte[] newData=new byte[data.Length];
 			for (int i=0; i<data.Length; i++)
 				newData[i]=data[i];
+			NewData=newData;
 
 			FingerPrint = HashedValue;
 		}
@@ -68,6 +70,7 @@ namespace MD5Custom
 			byte[] newData=new byte[data.Length];
 			for (int i=0; i<data.Length; i++)
 				newData[i]=(byte)data[i];
+			NewData=newData;
 
 			FingerPrint = HashedValue;
 		}
