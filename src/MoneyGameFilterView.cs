@@ -17,8 +17,8 @@ public class MoneyGameFilterView : MonoBehaviour
     private string[] bets;
     private string[] cards;
     private string[] players;
-    private string[] modes;
-    private string[] games;
+    private string[] modes = new string[0];
+    private string[] games = new string[0];
     // Use this for initialization
     void Start()
     {
