@@ -83,7 +83,7 @@ public class MyXpController
 	
 	public int GetNeedXp(int lvl)
 	{
-		if (lvl == maxLvl) return -1;
+		if (lvl == maxLvl || lvl >= levels.Count) return -1;
 		
 		return levels[lvl].xpLvlUp;
 	}
