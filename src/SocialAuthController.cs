@@ -302,7 +302,7 @@ public class SocialAuthController : GameComponentBase, IGameComponent
     #region ShareVk
 
     /// <summary>
-    /// When logged out, login is started, but the post below is sent without waiting for it.
+    /// When logged out, login is started, and the post is sent once login succeeds.
     /// </summary>
     public void ShareVK(params object[] args)
     {
@@ -310,9 +310,26 @@ public class SocialAuthController : GameComponentBase, IGameComponent
         if (!vkapi.IsUserLoggedIn)
         {
             vkapi.LoggedIn += new Action(OnAuthStateChanged);
+            vkapi.LoggedIn += new Action(OnVkShareVKLogin);
             vkapi.Login();
         }
-        ShareVK();
+        else
+        {
+            ShareVK();
+        }
+    }
+
+    void OnVkShareVKLogin()
+    {
+        vkapi.LoggedIn -= OnVkShareVKLogin;
+        if (vkapi.IsUserLoggedIn)
+        {
+            ShareVK();
+        }
+        else
+        {
+            OnResult.Invoke(this, new ru.evrevex.logic.LogicEventArgs("EventShareFAILED"));
+        }
     }
 
     void ShareVK()
@@ -674,7 +691,7 @@ public class SocialAuthController : GameComponentBase, IGameComponent
 
         VKRequest friendsRequest = new VKRequest()
         {
-            url ="apps.sendRequest?user_id=100000001&text=Дурак дурака видит издалека. Я тебя заметил, так что заходи!&type=request",
+            url ="apps.sendRequest?user_id=" + args[0] + "&text=Дурак дурака видит издалека. Я тебя заметил, так что заходи!&type=request",
             CallBackFunction = HandleVkInviteFriend,
 
         };
