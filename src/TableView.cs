@@ -106,6 +106,7 @@ public class TableView : GameComponentBase, IGameComponent
                 CardView view = second.view;
                 view.isActiveToDrag = false;
                 view.isActiveToHover = false;
+                view.OnTransitionEnd -= HandleOnMoveDefCardEnd;
                 view.OnTransitionEnd += HandleOnMoveDefCardEnd;
                 view.gameObject.GetComponent<CanvasGroup>().blocksRaycasts = false;
                 view.Flip("rubashka");
