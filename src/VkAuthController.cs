@@ -48,7 +48,7 @@ public class VkAuthController : MonoBehaviour {
     void OnAuthStateChanged () {
         if (VKToken.TokenValidFor() < 120)
         {
-            Login();
+            vkapi.Login();
         }
         GetUserData(); // we can now make requests.
     }
