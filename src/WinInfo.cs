@@ -74,7 +74,7 @@ public class WinInfo : IResponseCmd
     public string GetWinAllPlayer() {
         string index = Body.Split(new char[]{'|'})[3];
         string[] arrCoins = Body.Split(new char[]{'|'})[6].Split(new char[]{','});
-        int preserveId = int.Parse(Body.Split(new char[]{'|'})[4]);
+        int preserveId = Body.Split(new char[]{'|'})[4].Length > 0 ? int.Parse(Body.Split(new char[]{'|'})[4]) : -1;
 
         string res = string.Empty;
 
