@@ -304,6 +304,24 @@ public class HttpBackendTests : IDisposable
         }
     }
 
+    [Fact]
+    public void ATabChosenAfterTheRetriesRanOutStillLoadsItsBoard()
+    {
+        controller.UserName = "me";
+        MainSettings.INFO_PORT = SpareInfoPort;
+        controller.SetActiveLogic("leaderboard");
+        Do("end_canvas_activated");
+        RecordCollection winners = (RecordCollection)events.Last(e => e.EventName == "on_winners_init").Args[0];
+        Scene.Frames(40, 0.5f);
+
+        using (Backend backend = new Backend(SpareInfoPort))
+        {
+            OtherPlayer(SpareInfoPort, uuid, 10);
+            Click("LEADER OF THE DAY");
+            Assert.True(Scene.RunUntil(() => winners.Count > 0, 500, 0.5f));
+        }
+    }
+
     /// <summary>A second stand-in server of its own (own state) on spare ports.</summary>
     private sealed class Backend : IDisposable
     {

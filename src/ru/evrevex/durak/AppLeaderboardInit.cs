@@ -127,9 +127,10 @@ namespace ru.evrevex.durak
                 case "get_weekly":
                 case "get_monthly":
                 case "get_around":
-                    // The response is accepted only while a request is pending and no earlier
-                    // answer was taken, so duplicate replies from retries are dropped.
-                    if ((string)data["status"] == "OK" && sentReq && !gotResp)
+                    // The response is accepted only for the current command while a request is
+                    // pending and no earlier answer was taken, so duplicate replies from retries
+                    // are dropped.
+                    if ((string)data["status"] == "OK" && sentReq && !gotResp && cmd == this.cmd)
                     {
                         gotResp = true;
                         winners.Clear();
@@ -214,8 +215,9 @@ namespace ru.evrevex.durak
                                 ClearLeaderboard();
                                 state = States.daily;
                                 // Resetting gotResp lets the new response be accepted. ReqCtr is
-                                // not reset here, so retries use whatever count remains.
+                                // reset here, so the new request gets the full set of retries.
                                 gotResp = false;
+                                ReqCtr = 5;
                                 cmd = "get_daily";
                                 SendRequest(cmd);
                             }
@@ -226,6 +228,7 @@ namespace ru.evrevex.durak
                             {
                                 ClearLeaderboard();
                                 state = States.weekly;
+                                ReqCtr = 5;
                                 gotResp = false;
                                 cmd = "get_weekly";
                                 SendRequest(cmd);
@@ -238,6 +241,7 @@ namespace ru.evrevex.durak
                             {
                                 ClearLeaderboard();
                                 state = States.monthly;
+                                ReqCtr = 5;
                                 gotResp = false;
                                 cmd = "get_monthly";
                                 SendRequest(cmd);
@@ -250,6 +254,7 @@ namespace ru.evrevex.durak
                             {
                                 ClearLeaderboard();
                                 state = States.overall;
+                                ReqCtr = 5;
                                 gotResp = false;
                                 cmd = "get_around";
                                 SendRequest(cmd);
