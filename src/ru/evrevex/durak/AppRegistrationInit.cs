@@ -47,6 +47,7 @@ namespace ru.evrevex.durak
 				{
 					startTimer = false;
 					dTime = 0f;
+					ParentAdvanced.DoGlobalEvent(this, "on_enable_btns");
 					ParentAdvanced.DoGlobalEvent(this, "on_show_message", "auth_result", TextManager.GetString("account_mes_2"));
 				}
 			}
