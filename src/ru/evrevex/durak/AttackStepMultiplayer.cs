@@ -146,7 +146,7 @@ namespace ru.evrevex.durak
 					{
 						// After the human's timer ran out, the server may have played a card for
 						// them. It is looked up by id and only placed if the table is still empty.
-						// If no card in the hand has that id, attackCard stays null.
+						// If no card in the hand has that id, the first card in the hand is used.
 						if(Controller.tableCards.Count == 0)
 						{
 							Card attackCard = null;
@@ -158,6 +158,11 @@ namespace ru.evrevex.durak
 									attackCard = card;
 									break;
 								}
+							}
+
+							if(attackCard == null)
+							{
+								attackCard = Controller.currentPlayer.Hand[0];
 							}
 
 							attackCard.SetCardId(((AttackStep)attackStepCmd).ActiveCards, Controller.TrumpCardSuit);
