@@ -399,6 +399,24 @@ public class OnlineTests : IDisposable
     }
 
     [Fact]
+    public void ACardThrownInByAThirdPlayerWhileTheHumanDefendsLeavesThatPlayersHand()
+    {
+        OtherPlayer[] others = Dealt(3);
+        Assert.True(table.RunUntil(() => game.Active is DefenseStepMultiplayer && game.reflectPlayer.PlayerIndex == game.HumanPlayerIndex && game.tableCards.Count == 1));
+        int attacker = game.currentPlayer.PlayerIndex;
+        int thrower = 3 - attacker;
+        int[] counts = game.players.Select(p => p.Hand.Count).ToArray();
+        OtherPlayer other = others[thrower - 1];
+        int card = OtherPlayer.Cards(other.Got.Last(g => g.StartsWith("3")).Split('|')[6])[0];
+
+        other.Client.OpCustom("11|" + card.ToString("D2") + "|99");
+
+        Run(() => game.tableCards.Count == 2);
+        Assert.Equal(counts[thrower] - 1, game.players[thrower].Hand.Count);
+        Assert.Equal(counts[attacker], game.players[attacker].Hand.Count);
+    }
+
+    [Fact]
     public void ContinueAfterGameOverDealsANewGame()
     {
         OtherPlayer boris = Dealt()[0];

@@ -80,7 +80,7 @@ namespace ru.evrevex.durak
                             // The opponent's hand holds placeholder cards. The first one is given
                             // the server's card id and moved to the table, so the hand shrinks by
                             // one.
-                            Card extraCard = Controller.currentPlayer.Hand[0];
+                            Card extraCard = Controller.players[((AttackStep)attackStepCmd).ActivePlayerIndex].Hand[0];
 
                             Debug.Log(((AttackStep)attackStepCmd).ActiveCards);
                             HideDisconnectedIcon(((AttackStep)attackStepCmd).ActivePlayerIndex);
