@@ -189,6 +189,11 @@ namespace ru.evrevex.durak
 							{
 								saveTransferCard.Collection.Remove(saveTransferCard);
 								p.defenseCard = saveTransferCard;
+								if(Controller.queueAttackCards.Count > 0 && Controller.queueAttackCards.Peek() == p.attackCard)
+								{
+									Controller.queueAttackCards.Dequeue();
+									SaveAttackQueue();
+								}
 								ParentAdvanced.DoGlobalEvent(this, "on_table_refresh");
 
 								break;
@@ -203,6 +208,11 @@ namespace ru.evrevex.durak
 							{
 								saveTransferCard.Collection.Remove(saveTransferCard);
 								p.defenseCard = saveTransferCard;
+								if(Controller.queueAttackCards.Count > 0 && Controller.queueAttackCards.Peek() == p.attackCard)
+								{
+									Controller.queueAttackCards.Dequeue();
+									SaveAttackQueue();
+								}
 								ParentAdvanced.DoGlobalEvent(this, "on_table_refresh");
 
 								break;
