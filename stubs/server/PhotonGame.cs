@@ -192,17 +192,17 @@ namespace StandInServer
                 return;
             }
             // DrawMultiplayer's order: the first attacker, the others from there on, the defender
-            // last; when the first attacker is also the defender, that hand comes first and once.
-            List<int> order = new List<int> { g.First };
-            for (int i = (g.First + 1) % n; i != g.First; i = (i + 1) % n)
+            // last.
+            List<int> order = new List<int>();
+            for (int k = 0; k < n; k++)
             {
-                if (i != g.Defender)
+                if ((g.First + k) % n != g.Defender)
                 {
-                    order.Add(i);
+                    order.Add((g.First + k) % n);
                 }
             }
             order.Add(g.Defender);
-            foreach (int i in order.Take(n))
+            foreach (int i in order)
             {
                 int count = Math.Min(Math.Max(6 - g.Hands[i].Count, 0), g.Stock.Count);
                 g.Hands[i].AddRange(g.Stock.Take(count));

@@ -50,7 +50,9 @@ namespace ru.evrevex.durak
 				// the reflect player and adds that player at the end.
 				int i1 = indexCurrent;
 				Debug.Log("indexCurrent = " + indexCurrent);
-				list.Add(Controller.hands[i1]);
+				if(i1 != Controller.reflectPlayer.PlayerIndex){
+					list.Add(Controller.hands[i1]);
+				}
 				i1++;
 				if(i1 >= Controller.CountPlayers){
 					i1 = 0;
@@ -80,8 +82,7 @@ namespace ru.evrevex.durak
 					}
 				}
 				
-				// Assumes list has CountPlayers entries; if indexCurrent equals the reflect seat,
-				// that hand is listed twice and later hands are left out of the loop.
+				// Assumes list has CountPlayers entries, one per seat, with the reflect hand last.
 				for (int j = 0; j < Controller.CountPlayers; j++) {
 					while(list[j].Count < 6){
 						if(Controller.deck.Count == 0){
