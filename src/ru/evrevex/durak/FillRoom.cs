@@ -49,6 +49,10 @@ namespace ru.evrevex.durak
 					NewPlayerConnect((IResponseCmd)args[0]);
 					break;
 				case 53:
+					avaUrlSave = new List<string>();
+					for (int i = 0; i < Controller.CountPlayers; i++) {
+						avaUrlSave.Add(string.Empty);
+					}
 					PlayerLeave((IResponseCmd)args[0]);
 					break;
 				}
