@@ -210,9 +210,11 @@ namespace ru.evrevex.durak
 					break;
 				}
 			}
+			if (item == null)
+				return;
 			// Any earlier entry for this friend is cleared first, then re-added under the seat
 			// reported by the server, so the friend ends up recorded once. If no matching friend
-			// is pending, item stays null and the casts below throw.
+			// is pending, nothing is recorded.
 			TimerIsOver (item);
 	        
 	        
