@@ -830,7 +830,7 @@ namespace ru.evrevex.durak
 
         public bool IsAdvancedChatShow
         {
-            get { return PlayerPrefs.GetInt("is_advancedchat_show", 0) == 0; }
+            get { return PlayerPrefs.GetInt("is_advancedchat_show", 0) == 1; }
             set
             {
                 if(value)
@@ -990,9 +990,11 @@ namespace ru.evrevex.durak
 
         public override void Do(params object[] args)
         {
-            Debug.Log(Active.GetType().Name);
             if(Active != null)
+            {
+                Debug.Log(Active.GetType().Name);
                 Active.Do(args);
+            }
         }
 
         public override void OnUpdate(params object[] args)
