@@ -33,8 +33,8 @@ namespace ru.evrevex.durak
             string[] parametrs = this.Controller.MultiplayerFilter.Split('_');
 			
             // Each Fill must run before its Set call, because the Set call reads the array that
-            // Fill assigns. If a key is missing, that array stays as it was, which is null on the
-            // first pass, and the Set loop throws.
+            // Fill assigns. If a key is missing, that array stays as it was, which is empty on the
+            // first pass, so the Set loop sends no events.
             Fill("bets:", parametrs, ref bets);
             SetBets();
             Fill("cards:", parametrs, ref cards);
@@ -55,6 +55,7 @@ namespace ru.evrevex.durak
         /// </summary>
         void Fill(string p, string[] par, ref string[] mas)
         {
+            mas = mas ?? new string[0];
             foreach (string st in par)
             {
                 if (st.StartsWith(p))
