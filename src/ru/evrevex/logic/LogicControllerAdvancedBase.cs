@@ -76,8 +76,8 @@ namespace ru.evrevex.logic
 
         public System.Collections.IEnumerator GetEnumerator()
         {
-            // Yields a single item, the dictionary enumerator itself, not each entry.
-            yield return logics.GetEnumerator();
+            // Yields each entry of the dictionary.
+            return logics.GetEnumerator();
         }
 
         public virtual void Do(params object[] args)
