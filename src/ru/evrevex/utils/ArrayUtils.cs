@@ -386,7 +386,7 @@ namespace ru.evrevex.utils
                 public static T[] Last<T>(T[] array, Int32 count) {
                         count = Math.Min(array.Length, count);
 
-                        return Copy(array, string.Format("-{0}:", count));
+                        return Copy(array, array.Length - count, array.Length);
                 }
 
                 /// <summary>
