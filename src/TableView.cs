@@ -23,7 +23,7 @@ public class TableView : GameComponentBase, IGameComponent
     private Table collection;
 
     private List<CardView> views;
-    private List<CardView> views2;
+    private List<CardView> defenseViews;
 
     private int cardWidth = 200;
     private int cardHeight = 250;
@@ -49,7 +49,7 @@ public class TableView : GameComponentBase, IGameComponent
         collection = (Table)(args[0]);
         controller = (MainGameController)args[1];
         views = new List<CardView>();
-        views2 = new List<CardView>();
+        defenseViews = new List<CardView>();
 
         double aspectRatio = (Screen.width * 1.0f) / (Screen.height * 1.0);
 
@@ -101,7 +101,7 @@ public class TableView : GameComponentBase, IGameComponent
                 RefreshSpacing(null);
                 Debug.Log(" attack card transition ->> " + view.model.CardId);
             }
-            if ((second != null) && (views2.IndexOf(second.view) == -1))
+            if ((second != null) && (defenseViews.IndexOf(second.view) == -1))
             {
                 CardView view = second.view;
                 view.isActiveToDrag = false;
@@ -243,7 +243,7 @@ public class TableView : GameComponentBase, IGameComponent
                 view.ShadowHide();
                 view.gameObject.tag = "Table";
 
-                views2.Add(view);
+                defenseViews.Add(view);
             }
         }
 
@@ -337,14 +337,14 @@ public class TableView : GameComponentBase, IGameComponent
     {
         Debug.Log("move defense card end " + ((CardView)(args[0])).model.CardId);
         // A defence card whose target position was cleared in the meantime is only unsubscribed;
-        // it is neither added to views2 nor reported.
+        // it is neither added to defenseViews nor reported.
         if (savedAttackCardPos.ContainsKey(((CardView)args[0]).model.CardId))
         {
             ((CardView)(args[0])).transform.SetParent(transform, false);
             ((CardView)(args[0])).GetComponent<RectTransform>().position = savedAttackCardPos[((CardView)args[0]).model.CardId];
 
             ((CardView)args[0]).OnTransitionEnd -= HandleOnMoveDefCardEnd;
-            views2.Add(((CardView)(args[0])));
+            defenseViews.Add(((CardView)(args[0])));
             OnResult(this, new LogicEventArgs("EventOnRefreshTableAfterDefenseEnd"));
         }
         else
@@ -635,19 +635,19 @@ public class TableView : GameComponentBase, IGameComponent
     public void Clear(params object[] args)
     {
         // Defence cards subscribe HandleOnMoveDefCardEnd, not HandleOnMoveEnd, so removing
-        // HandleOnMoveEnd from views2 leaves that handler attached.
+        // HandleOnMoveEnd from defenseViews leaves that handler attached.
         foreach (var item in views)
         {
             item.OnTransitionEnd -= HandleOnMoveEnd;
             item.OnHoverTableCard -= HandleOnHoverTableCard;
         }
-        foreach (var item in views2)
+        foreach (var item in defenseViews)
         {
             item.OnTransitionEnd -= HandleOnMoveEnd;
             item.OnHoverTableCard -= HandleOnHoverTableCard;
         }
         views.Clear();
-        views2.Clear();
+        defenseViews.Clear();
     }
 
     public void EnableRaycastCard(params object[] args)

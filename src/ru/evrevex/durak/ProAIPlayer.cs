@@ -15,9 +15,9 @@ namespace ru.evrevex.durak
 		/// </summary>
 		private Dictionary<Card.CardValues, int> dict_val_count;
 		private Dictionary<Card.CardValues, int> dict_val_sum;
-		private Dictionary<Card, int> dict111;
-		private Dictionary<Card, int> dict222;
-		private Dictionary<Card, int> dict333;
+		private Dictionary<Card, int> attackValues;
+		private Dictionary<Card, int> attackBonuses;
+		private Dictionary<Card, int> defenseValues;
 
 		//Base value of each card in the deck
 		private int[] KF_BASE = { 12927, 9663, 6463, 4831, 3231, 2415, 1615, 1207, 807, 603, 403, 301, 201, 150, 100, 30 };
@@ -152,7 +152,7 @@ namespace ru.evrevex.durak
 		private void FillFirstDict(AttackStepBlock parent, List<Card> tmpHand)
 		{
 			//Fill Dictionary, where key -> Card. Value -> power of the card 
-			dict111 = new Dictionary<Card, int>();
+			attackValues = new Dictionary<Card, int>();
 			foreach (Card card in tmpHand) {
 				//the strength of the card with equal values
 				int attackCardValue = 0;
@@ -186,7 +186,7 @@ namespace ru.evrevex.durak
 					attackCardValue += (int)(this.KF_BASE[this.ValueToInt(card.ValueCard)] * 0.5f);
 				}
 
-				dict111.Add(card, attackCardValue);
+				attackValues.Add(card, attackCardValue);
 			}
 		}
 
@@ -205,7 +205,7 @@ namespace ru.evrevex.durak
 			}
 
 			//Fill Dictionary, where key -> Card. Value -> bonus for the card
-			dict222 = new Dictionary<Card, int>();
+			attackBonuses = new Dictionary<Card, int>();
 			if (cardsOnTable.Count > 0) {
 				foreach (Card card in cardsOnTable) {
 					this.Check(card, tmpHand);
@@ -215,8 +215,8 @@ namespace ru.evrevex.durak
 
 		private void CalcSum(AttackStepBlock parent)
 		{
-			// Keys are copied into a list because dict111 values are changed inside the loop.
-			List<Card> tmpHand = new List<Card>(dict111.Keys);
+			// Keys are copied into a list because attackValues values are changed inside the loop.
+			List<Card> tmpHand = new List<Card>(attackValues.Keys);
 			Card playCard = null;
 
 			int cardBorderPlay = attack_card_border;
@@ -224,17 +224,17 @@ namespace ru.evrevex.durak
 				int play = 0;
 				int collect = 0;
 				
-				play = dict111[card];
-				if (dict222.ContainsKey(card)) {
-					collect = dict222[card];
-					dict111[card] += dict222[card];
+				play = attackValues[card];
+				if (attackBonuses.ContainsKey(card)) {
+					collect = attackBonuses[card];
+					attackValues[card] += attackBonuses[card];
 				}
 				
 			}
 
 			int countHits = 0;
 			foreach (Card card in tmpHand) {
-				if (Mathf.Abs(dict111[card]) >= cardBorderPlay)
+				if (Mathf.Abs(attackValues[card]) >= cardBorderPlay)
 					countHits++;
 			}
 
@@ -247,7 +247,7 @@ namespace ru.evrevex.durak
 			if (parent.Controller.currentPlayer.Hand.Count < 4 && parent.Controller.reflectPlayer.Hand.Count < 6 && parent.Controller.deck.Count == 0 && this.CheckTrumpCount(parent.Controller.currentPlayer.Hand)) {
 				foreach (Card card in tmpHand) {
 					//find card with max value
-					int i = Mathf.Abs(dict111[card]);
+					int i = Mathf.Abs(attackValues[card]);
 					if (card.IsTrumpCard)
 						i += 2000;
 					if (i >= cardBorderPlay) {
@@ -258,8 +258,8 @@ namespace ru.evrevex.durak
 			} else {
 				//find card with max value without trump
 				foreach (Card card in tmpHand) {
-					if (Mathf.Abs(dict111[card]) >= cardBorderPlay && !card.IsTrumpCard) {
-						cardBorderPlay = Mathf.Abs(dict111[card]);
+					if (Mathf.Abs(attackValues[card]) >= cardBorderPlay && !card.IsTrumpCard) {
+						cardBorderPlay = Mathf.Abs(attackValues[card]);
 						playCard = card;
 					}
 				}
@@ -269,8 +269,8 @@ namespace ru.evrevex.durak
 			if (playCard == null) {
 				//find card with max value
 				foreach (Card card in tmpHand) {
-					if (Mathf.Abs(dict111[card]) >= cardBorderPlay) {
-						cardBorderPlay = Mathf.Abs(dict111[card]);
+					if (Mathf.Abs(attackValues[card]) >= cardBorderPlay) {
+						cardBorderPlay = Mathf.Abs(attackValues[card]);
 						playCard = card;
 					}
 				}
@@ -364,10 +364,10 @@ namespace ru.evrevex.durak
 								(int)(this.KF_BASE[this.ValueToInt(card.ValueCard)] * defTrumpBonus);
 							
 							//Add to dictionary, where key is card to play, value - bonus for the card
-							if (!dict222.ContainsKey(attackCard))
-								dict222.Add(attackCard, count_attack);
-							else if (dict222[attackCard] < count_attack)
-								dict222[attackCard] = count_attack;
+							if (!attackBonuses.ContainsKey(attackCard))
+								attackBonuses.Add(attackCard, count_attack);
+							else if (attackBonuses[attackCard] < count_attack)
+								attackBonuses[attackCard] = count_attack;
 							break;
 						}
 					}
@@ -451,7 +451,7 @@ namespace ru.evrevex.durak
 					i++;
 				}
 			}
-			dict333 = new Dictionary<Card, int>();
+			defenseValues = new Dictionary<Card, int>();
 			foreach (Card card in this.Hand) {
 				if (this.CheckPlayCardAsDefenseCard(attackCard, card)) {
 					int count_def = 0;
@@ -474,16 +474,16 @@ namespace ru.evrevex.durak
 					count_def = this.KF_BASE[this.ValueToInt(card.ValueCard)] - defTrump - sameCardsForward;
 
 					//Add to dictionary,where key is card, value - force hand
-					dict333.Add(card, count_def);
+					defenseValues.Add(card, count_def);
 				}
 			}
 
-			if (dict333.Count > 0) {
+			if (defenseValues.Count > 0) {
 
 				int cardBorderDef = defense_card_border;
 				Card defenseCard = null;
 				//Find card with max hand value and which not trump card
-				foreach (KeyValuePair<Card, int> c in dict333) {
+				foreach (KeyValuePair<Card, int> c in defenseValues) {
 					// The border is raised to each accepted score, so the highest non-trump score
 					// wins.
 					if (Mathf.Abs(c.Value) >= cardBorderDef && !c.Key.IsTrumpCard) {
@@ -493,7 +493,7 @@ namespace ru.evrevex.durak
 				}
 				if (defenseCard == null) {
 					//Find card with max hand value (include trump card)
-					foreach (KeyValuePair<Card, int> c in dict333) {
+					foreach (KeyValuePair<Card, int> c in defenseValues) {
 						// Strictly greater here, so a trump equal to the border is not chosen and
 						// the computer takes instead.
 						if (Mathf.Abs(c.Value) > cardBorderDef) {
@@ -533,7 +533,7 @@ namespace ru.evrevex.durak
 					i++;
 				}
 			}
-			dict333 = new Dictionary<Card, int>();
+			defenseValues = new Dictionary<Card, int>();
 			foreach (Card card in this.Hand) {
 				if (this.CheckPlayCardAsDefenseCard(attackCard, card)) {
 					int count_def = 0;
@@ -554,16 +554,16 @@ namespace ru.evrevex.durak
 					count_def = this.KF_BASE[this.ValueToInt(card.ValueCard)] - defTrump - sameCardsForward;
 					
 					//Add to dictionary,where key is card, value - force hand
-					dict333.Add(card, count_def);
+					defenseValues.Add(card, count_def);
 				}
 			}
 			
-			if (dict333.Count > 0) {
+			if (defenseValues.Count > 0) {
 				
 				int cardBorderDef = defense_card_border;
 				Card defenseCard = null;
 				//Find card with max hand value and which not trump card
-				foreach (KeyValuePair<Card, int> c in dict333) {
+				foreach (KeyValuePair<Card, int> c in defenseValues) {
 					if (Mathf.Abs(c.Value) >= cardBorderDef && !c.Key.IsTrumpCard) {
 						cardBorderDef = c.Value;
 						defenseCard = c.Key;
@@ -571,7 +571,7 @@ namespace ru.evrevex.durak
 				}
 				if (defenseCard == null) {
 					//Find card with max hand value (include trump card)
-					foreach (KeyValuePair<Card, int> c in dict333) {
+					foreach (KeyValuePair<Card, int> c in defenseValues) {
 						if (Mathf.Abs(c.Value) > cardBorderDef) {
 							cardBorderDef = c.Value;
 							defenseCard = c.Key;
