@@ -1,6 +1,6 @@
-// The jobs that talk to the HTTP backend (lobby, daily bonus, medals, leaderboards, shop, restore,
-// feedback, friends import) through the blocks MainGameController registers, with BellaVik and
-// AFJsonRpc on GameObjects as the main scene holds them, against the stand-in server.
+// The parts of the game that talk to the HTTP backend (lobby, daily bonus, medals, leaderboards,
+// shop, restore, feedback, friends import) through the blocks MainGameController registers, with
+// BellaVik and AFJsonRpc on GameObjects as the main scene holds them, against the stand-in server.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
