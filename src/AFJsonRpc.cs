@@ -30,7 +30,7 @@ public class AFJsonRpc : MonoBehaviour, IGameComponent  {
 		{ 
 			if (id == null)
 			{
-				id = (long)UnityEngine.Random.Range(1,1000);
+				id = UnityEngine.Random.Range(1,1000);
 			}
 			return id; 
 		}
@@ -346,7 +346,7 @@ public class AFJsonRpc : MonoBehaviour, IGameComponent  {
 	IEnumerator getRequest()
 	{
 		currentRequestCount++;
-		float maxTimeout = (float)MainSettings.SendTimeout/1000.0f;
+		float maxTimeout = MainSettings.SendTimeout/1000.0f;
 		HTTPRequest request;
 		try 
 		{
@@ -448,7 +448,7 @@ public class AFJsonRpc : MonoBehaviour, IGameComponent  {
 	{
 		busy = true;
 		currentRequestCount++;
-		float maxTimeout = (float)MainSettings.SendTimeout/1000.0f;
+		float maxTimeout = MainSettings.SendTimeout/1000.0f;
 
 		HTTPRequest request;
 		try 
@@ -536,7 +536,7 @@ public class AFJsonRpc : MonoBehaviour, IGameComponent  {
 	{
 		busy = true;
 		currentRequestCount++;
-		float maxTimeout = (float)MainSettings.SendTimeout/1000.0f;
+		float maxTimeout = MainSettings.SendTimeout/1000.0f;
 		HTTPRequest request;
 		try 
 		{

@@ -452,7 +452,7 @@ public class BellaVikAssigner : AssignerBase, IAssigner
 	protected override void HandleOnResult (object sender, ru.evrevex.logic.LogicEventArgs args)
 	{
 		// Passes the event name first, followed by the event's own arguments.
-		Controller.Active.Do(args.Args.Insert((object) args.EventName, 0));
+		Controller.Active.Do(args.Args.Insert(args.EventName, 0));
 	}
 
 }

@@ -84,10 +84,10 @@ public class GameFriendsListView : GameComponentBase, IGameComponent
 		case "ru.evrevex.durak.SocialFriendToInvate":
 			item = (GameObject)GameObject.Instantiate (Resources.Load ("SocialFriendsListItem"));
 			item.transform.SetParent (content.transform, false);
-			Debug.Log(controller.friends.friends.IndexOf((IFriend)f));
+			Debug.Log(controller.friends.friends.IndexOf(f));
 			// Social rows are given their index in the collection at creation time; later removals
 			// do not update it.
-			item.GetComponent<SocialFriendsListItemView> ().Init (this, f, controller.friends.friends.IndexOf((IFriend)f));
+			item.GetComponent<SocialFriendsListItemView> ().Init (this, f, controller.friends.friends.IndexOf(f));
 			if (!String.IsNullOrEmpty (f.AvatarUrl)) {
 				downl.download (f.AvatarUrl, OnDownloadFinished, new object[]{ "game_friend_list_avatar_social", item.GetComponent<SocialFriendsListItemView> () });
 			}

@@ -47,7 +47,7 @@ public class LobbyController : GameComponentBase,IGameComponent {
 	void HandleOnScalingEnd (object[] args)
 	{
 		// The menu animations run only when args[1] is "show".
-		if (((string)((object[]) args) [1]) == "show") {
+		if (((string)args [1]) == "show") {
 			singleBtn.Play ("BtnSingleLobby");
 			multiBtn.Play ("BtnMultiplayerLobby");
 			downUI.Play ("DownUILobby");

@@ -88,6 +88,6 @@ public class PhotonServer: IPhotonPeerListener{
 		Debug.Log("send " +request);
 	    // Operation 200 wraps the request as a one-item string array under key 202, with a short 0
 	    // under key 201, and is sent reliably.
-	    _peer.OpCustom((byte)200,new System.Collections.Generic.Dictionary<byte, object>{{(byte) 202, new string[]{request}}, {(byte) 201, (short) 0}},true);
+	    _peer.OpCustom(200,new System.Collections.Generic.Dictionary<byte, object>{{202, new string[]{request}}, {201, (short) 0}},true);
 	}
 }

@@ -132,7 +132,7 @@ public class RecordCollection
 	
 	public System.Collections.IEnumerator GetEnumerator ()
 	{
-		return (System.Collections.IEnumerator)records.GetEnumerator();
+		return records.GetEnumerator();
 	}
 
 	#endregion

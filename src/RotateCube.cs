@@ -10,7 +10,7 @@ public class RotateCube : MonoBehaviour
 	{
 		// Scaling by deltaTime keeps the speed independent of frame rate. A negative value spins
 		// the other way.
-		base.transform.Rotate(Vector3.up, (float)this.Degree_per_second * Time.deltaTime);
+		base.transform.Rotate(Vector3.up, this.Degree_per_second * Time.deltaTime);
 	}
 
 	public int Degree_per_second;

@@ -73,7 +73,7 @@ public static class StaticHelpers
 			texture2D.LoadImage(data);
 			// The rect is read after loading so it matches the decoded image. The pivot is
 			// centred.
-			result = Sprite.Create(texture2D, new Rect(0f, 0f, (float)texture2D.width, (float)texture2D.height), new Vector2(0.5f, 0.5f));
+			result = Sprite.Create(texture2D, new Rect(0f, 0f, texture2D.width, texture2D.height), new Vector2(0.5f, 0.5f));
 		}
 		catch (DirectoryNotFoundException)
 		{

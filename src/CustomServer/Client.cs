@@ -233,10 +233,10 @@ namespace CustomServer
 
         private void OnCustomOperation(OperationResponse operationResponse)
         {
-            short cmdData = (short)((Dictionary<byte, object>)operationResponse.Parameters)[201];
+            short cmdData = (short)operationResponse.Parameters[201];
             Debug.Log(string.Format("[CustomCmd: {0}]", cmdData));
 
-            string args = GetResponseArgs((Dictionary<byte, object>)operationResponse.Parameters);
+            string args = GetResponseArgs(operationResponse.Parameters);
             Debug.Log("args:: " + args);
 
             OnDataReceived(args);
@@ -274,13 +274,13 @@ namespace CustomServer
 
             if (eventData.Code == 200)
             {
-                Debug.Log("COUNT: >>>>>> " + ((Dictionary<byte,object>)eventData.Parameters).Count);
-                foreach (var key in ((Dictionary<byte,object>) eventData.Parameters).Keys) 
+                Debug.Log("COUNT: >>>>>> " + eventData.Parameters.Count);
+                foreach (var key in eventData.Parameters.Keys) 
                 {
                     Debug.Log("key: " + key.ToString());
                 }
 
-                string args = GetResponseArgs((Dictionary<byte, object>)eventData.Parameters);
+                string args = GetResponseArgs(eventData.Parameters);
                 Debug.Log("args " + args);
                 OnDataReceived(args);
             }

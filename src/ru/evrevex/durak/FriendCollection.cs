@@ -217,7 +217,7 @@ namespace ru.evrevex.durak
 				if (flag)
 				{
 					SocialFriendToInvate socialFriendToInvate = new SocialFriendToInvate(int.Parse(dictionary["id"].ToString()), dictionary["first_name"] + " " + dictionary["last_name"], dictionary["photo_50"].ToString(), -1);
-					friends.Add((IFriend)socialFriendToInvate);
+					friends.Add(socialFriendToInvate);
 					OnAdded(new object[]
 					{
 						socialFriendToInvate

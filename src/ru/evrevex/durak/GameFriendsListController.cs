@@ -186,7 +186,7 @@ namespace ru.evrevex.durak
 		private void ShowTimerOnRequest (int index, string name)
 		{
 			parent.DoGlobalEvent (this, "on_hand_set_player_info", new object[]{ index, name, "request" });
-			parent.DoGlobalEvent (this, "on_stop_timer", (object)index);
+			parent.DoGlobalEvent (this, "on_stop_timer", index);
 			parent.DoGlobalEvent (this, "on_start_request_timer", new object[]{ index, "attack" });
 		}
 

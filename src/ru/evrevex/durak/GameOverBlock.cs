@@ -215,7 +215,7 @@ namespace ru.evrevex.durak
             }
             // This value is a fraction. For example, 3 wins in 4 games gives 300/400 = 0.75, which
             // is stored as 75. The result is truncated, not rounded.
-            float num = (this.Controller.WinCount * 100f) / ((float) (this.Controller.GameCount * 100));
+            float num = (this.Controller.WinCount * 100f) / (this.Controller.GameCount * 100);
             this.Controller.WinPercent = (int) (num * 100f);
         }
     }

@@ -42,7 +42,7 @@ namespace ru.evrevex.durak
 		
 		public System.Collections.IEnumerator GetEnumerator()
 		{
-			return (System.Collections.IEnumerator)items.GetEnumerator();
+			return items.GetEnumerator();
 		}
 		
 		public void SaveData()

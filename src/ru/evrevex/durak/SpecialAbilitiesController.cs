@@ -223,7 +223,7 @@ namespace ru.evrevex.durak
 			// Ticket count is taken from field 3 before the result is checked, so it is updated on
 			// both success and refusal.
 			this.parent.Tickets = Int32.Parse(cmd.Body.Split ('|') [3]);
-			switch ((int)cmd.Result) {
+			switch (cmd.Result) {
 			case 0:
 				index = Int32.Parse(cmd.Body.Split ('|') [2]);
 				if (abilities.ContainsKey (index)) {
@@ -254,7 +254,7 @@ namespace ru.evrevex.durak
 
 		void RefreshResult(IResponseCmd cmd){
 			int index = -1;
-			switch ((int)cmd.Result) {
+			switch (cmd.Result) {
 			case 0:
 				index = Int32.Parse(cmd.Body.Split ('|') [2]);
 				if (abilities.ContainsKey (index)) {

@@ -75,7 +75,7 @@ namespace ru.evrevex.durak
 							// SyncLogic.
 							if(nameBlock == "switchmultiplayer")
 							{
-								this.Controller.SetActiveLogic(nameBlock, (object)"sync");
+								this.Controller.SetActiveLogic(nameBlock, "sync");
 							}
 							else
 							{
@@ -530,7 +530,7 @@ namespace ru.evrevex.durak
 				case 30:
 				case 33:
 					this.Controller.beginStepCommands.Put(syncCmd.Body);
-					this.Controller.SetActiveLogic("switchmultiplayer", (object)"sync");
+					this.Controller.SetActiveLogic("switchmultiplayer", "sync");
 				break;
 			
 				case 31:
