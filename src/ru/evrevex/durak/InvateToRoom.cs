@@ -65,6 +65,10 @@ namespace ru.evrevex.durak{
                     break;
 
                     case ProtocolCmd.PLAYER_LEAVE:
+                        avaUrlSave = new List<string>();
+                        for (int i = 0; i < Controller.CountPlayers; i++) {
+                            avaUrlSave.Add(string.Empty);
+                        }
                         PlayerLeave((IResponseCmd)args[0]);
                     break;
                 }
