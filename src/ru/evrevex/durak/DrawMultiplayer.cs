@@ -4,6 +4,7 @@ using System.Linq;
 using ru.evrevex.logic;
 using UnityEngine;
 using UnityEngine.UI;
+using ru.evrevex.api;
 
 namespace ru.evrevex.durak
 {
@@ -151,12 +152,12 @@ namespace ru.evrevex.durak
 			// Command 30 carries the whole starting hand in card order; command 33 only gives ids
 			// to cards that lack a "card_" id.
 			switch(Controller.beginStepCmd.Cmd){
-			case 30:
+			case ProtocolCmd.BEGIN_STEP:
 				for (int i = 0; i < Controller.players[0].Hand.cards.Count; i++) {
 					Controller.players[0].Hand.cards[i].SetCardId(((BeginStep)Controller.beginStepCmd).PlayerCards[i]);
 				}
 				break;
-			case 33:
+			case ProtocolCmd.END_TURN:
 				for (int i = 0; i < Controller.players[0].Hand.cards.Count; i++) {
 					if(!Controller.players[0].Hand.cards[i].CardId.StartsWith("card_"))
 					{
@@ -208,10 +209,10 @@ namespace ru.evrevex.durak
 
 			int trump = -1;
 			switch(Controller.beginStepCmd.Cmd){
-			case 30:
+			case ProtocolCmd.BEGIN_STEP:
 				trump = ((BeginStep)Controller.beginStepCmd).Trump;
 				break;
-			case 33:
+			case ProtocolCmd.END_TURN:
 				trump = ((EndTurn)Controller.beginStepCmd).Trump;
 				break;
 			}

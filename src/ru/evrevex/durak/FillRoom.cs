@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using ru.evrevex.logic;
 using UnityEngine;
+using ru.evrevex.api;
 
 namespace ru.evrevex.durak
 {
@@ -39,7 +40,7 @@ namespace ru.evrevex.durak
 			if(args.Length > 0){
 				switch(((IResponseCmd)args[0]).Cmd)
 				{
-				case 52: // newplayerconnect
+				case ProtocolCmd.NEW_PLAYER_CONNECT:
 					// One empty name per seat; a seat is redrawn only when its stored name
 					// changes.
 					avaUrlSave = new List<string>();
@@ -48,7 +49,7 @@ namespace ru.evrevex.durak
 					}
 					NewPlayerConnect((IResponseCmd)args[0]);
 					break;
-				case 53:
+				case ProtocolCmd.PLAYER_LEAVE:
 					avaUrlSave = new List<string>();
 					for (int i = 0; i < Controller.CountPlayers; i++) {
 						avaUrlSave.Add(string.Empty);
@@ -74,10 +75,10 @@ namespace ru.evrevex.durak
 				IResponseCmd responseCmd = Controller.socketNewPlayerConnectQueue.Dequeue();
 				switch(responseCmd.Cmd)
 				{
-				case 52: // newplayerconnect
+				case ProtocolCmd.NEW_PLAYER_CONNECT:
 					NewPlayerConnect(responseCmd);
 					break;
-				case 53:
+				case ProtocolCmd.PLAYER_LEAVE:
 					PlayerLeave(responseCmd);
 					break;
 				}

@@ -1,4 +1,5 @@
 using UnityEngine;
+using ru.evrevex.api;
 
 namespace ru.evrevex.durak
 {
@@ -155,8 +156,8 @@ namespace ru.evrevex.durak
 
                         // Commands 52 and 53 send the flow back to filling the room. A friends
                         // game goes to the invite step, any other game to the fill step.
-                        case 52:
-                        case 53:
+                        case ProtocolCmd.NEW_PLAYER_CONNECT:
+                        case ProtocolCmd.PLAYER_LEAVE:
                             {
                                 
                                 if (this.Controller.GAME_WITH_FRIENDS)
@@ -183,7 +184,7 @@ namespace ru.evrevex.durak
                     switch (cmd.Cmd)
                     {
 
-                        case 30:
+                        case ProtocolCmd.BEGIN_STEP:
                             {
 					
                                 // Polling stops before the next step is entered, so command 30 is

@@ -1,6 +1,7 @@
 using System;
 using ru.evrevex.logic;
 using System.Collections.Generic;
+using ru.evrevex.api;
 namespace ru.evrevex.durak
 {
 	/// <summary>
@@ -283,7 +284,7 @@ namespace ru.evrevex.durak
 					
 					// For commands 30 and 33 in the transferable game, the active player of that
 					// step is recorded as the first transfer player.
-					if(cmd.Cmd == 30 || cmd.Cmd == 33)
+					if(cmd.Cmd == ProtocolCmd.BEGIN_STEP || cmd.Cmd == ProtocolCmd.END_TURN)
 					{
 						if(this.Controller.SingleGameType == MainGameController.GameType.Transferable)
 							this.Controller.transferFirstPlayer = this.Controller.players[((BeginStep)cmd).ActivePlayerIndex];
@@ -527,8 +528,8 @@ namespace ru.evrevex.durak
 		{
 			switch(numCmd)
 			{
-				case 30:
-				case 33:
+				case ProtocolCmd.BEGIN_STEP:
+				case ProtocolCmd.END_TURN:
 					this.Controller.beginStepCommands.Put(syncCmd.Body);
 					this.Controller.SetActiveLogic("switchmultiplayer", "sync");
 				break;
