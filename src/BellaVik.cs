@@ -329,7 +329,8 @@ public class BellaVik : MonoBehaviour {
 		request.ContentType = "application/json";
 		request.Method = "POST";
 		
-		// Cleared by GetRequestCallback, which ends the PostWP8 wait loop.
+		// Cleared by GetRequestCallback, or by GetRequestStreamCallback when the request can't be
+		// sent, which ends the PostWP8 wait loop.
 		isPostProcess = true;
 		request.BeginGetRequestStream(new System.AsyncCallback(GetRequestStreamCallback), request);
 		
