@@ -500,26 +500,7 @@ public class AFJsonRpc : MonoBehaviour, IGameComponent  {
 				try
 				{
 					JsonData data = JsonMapper.ToObject(response.DataAsText);
-					bool isError = false;
-					try
-					{
-						// A missing "error" key throws here and counts as a successful response.
-						isError = null != data["error"];
-					}
-					catch
-					{
-					}
-					if (isError)
-					{
-						Debug.LogError(data["error"].ToString());
-						OnJsonRpcError(data);
-					}
-					else
-					{
-
-						OnJsonRpcResponse(data);
-
-					}
+					RaiseJsonRpcResult(data);
 				}
 				catch (System.Exception exp)
 				{
@@ -529,6 +510,20 @@ public class AFJsonRpc : MonoBehaviour, IGameComponent  {
 				}
 				Debug.Log( response.DataAsText );
 			}
+		}
+	}
+
+	// A reply whose "error" is present and not null is an RPC error; any other reply is a response.
+	private void RaiseJsonRpcResult(JsonData data)
+	{
+		if (data != null && data.IsObject && data.ContainsKey("error") && data["error"] != null)
+		{
+			Debug.LogError(data["error"].ToString());
+			OnJsonRpcError(data);
+		}
+		else
+		{
+			OnJsonRpcResponse(data);
 		}
 	}
 
@@ -588,26 +583,7 @@ public class AFJsonRpc : MonoBehaviour, IGameComponent  {
 				try
 				{
 					JsonData dataj = JsonMapper.ToObject(response.DataAsText);
-					bool isError = false;
-					try
-					{
-						// A missing "error" key throws here and counts as a successful response.
-						isError = null != dataj["error"];
-					}
-					catch
-					{
-					}
-					if (isError)
-					{
-						Debug.LogError(dataj["error"].ToString());
-						OnJsonRpcError(dataj);
-					}
-					else
-					{
-						
-						OnJsonRpcResponse(dataj);
-						
-					}
+					RaiseJsonRpcResult(dataj);
 				}
 				catch (System.Exception exp)
 				{
