@@ -288,11 +288,7 @@ public class HttpBackendTests : IDisposable
     [Fact]
     public void LeaderboardRetriesUntilTheServerAnswers()
     {
-        controller.UserName = "me";
-        MainSettings.INFO_PORT = SpareInfoPort;
-        controller.SetActiveLogic("leaderboard");
-        Do("end_canvas_activated");
-        RecordCollection winners = (RecordCollection)events.Last(e => e.EventName == "on_winners_init").Args[0];
+        RecordCollection winners = LeaderboardWithTheServerDown();
         Scene.Frames(20);
         Assert.Equal(0, winners.Count);
 
@@ -307,11 +303,7 @@ public class HttpBackendTests : IDisposable
     [Fact]
     public void ATabChosenAfterTheRetriesRanOutStillLoadsItsBoard()
     {
-        controller.UserName = "me";
-        MainSettings.INFO_PORT = SpareInfoPort;
-        controller.SetActiveLogic("leaderboard");
-        Do("end_canvas_activated");
-        RecordCollection winners = (RecordCollection)events.Last(e => e.EventName == "on_winners_init").Args[0];
+        RecordCollection winners = LeaderboardWithTheServerDown();
         Scene.Frames(40, 0.5f);
 
         using (Backend backend = new Backend(SpareInfoPort))
@@ -320,6 +312,17 @@ public class HttpBackendTests : IDisposable
             Click("LEADER OF THE DAY");
             Assert.True(Scene.RunUntil(() => winners.Count > 0, 500, 0.5f));
         }
+    }
+
+    /// <summary>Opens the leaderboard while nothing answers on its port; returns the winners it fills.</summary>
+    private RecordCollection LeaderboardWithTheServerDown()
+    {
+        controller.UserName = "me";
+        MainSettings.INFO_PORT = SpareInfoPort;
+        controller.SetActiveLogic("leaderboard");
+        Do("end_canvas_activated");
+        RecordCollection winners = (RecordCollection)events.Last(e => e.EventName == "on_winners_init").Args[0];
+        return winners;
     }
 
     /// <summary>A second stand-in server of its own (own state) on spare ports.</summary>
