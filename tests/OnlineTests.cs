@@ -299,6 +299,13 @@ public class OnlineTests : IDisposable
         return game.Active is GameOverMultiplayer;
     }
 
+    /// <summary>The table's game over, then frames until each of the other players has its 50 too.</summary>
+    private void RunUntilOver(params OtherPlayer[] others)
+    {
+        Assert.True(table.RunUntil(Over));
+        Run(() => others.All(other => other.Got.Any(g => g.StartsWith("50|"))));
+    }
+
     /// <summary>A player's coins as the money lobby gets them from the server (6).</summary>
     private static int Balance(string uuid)
     {
@@ -360,7 +367,7 @@ public class OnlineTests : IDisposable
     {
         OtherPlayer boris = Dealt()[0];
 
-        Assert.True(table.RunUntil(Over));
+        RunUntilOver(boris);
 
         Assert.Contains(boris.Got, g => g.StartsWith("33|"));
         Assert.StartsWith("50|1|1|", boris.Got.Last());
@@ -377,7 +384,7 @@ public class OnlineTests : IDisposable
         int transfers = 0;
         table.OnEvent = (name, args) => transfers += game.Active is SwitchReflectPlayerBlock && name == "on_set_timer_color" ? 1 : 0;
 
-        Assert.True(table.RunUntil(Over));
+        RunUntilOver(boris);
 
         Assert.True(transfers > 0);
         Assert.Equal(transfers, boris.Got.Count(g => g.StartsWith("35|")));
@@ -388,7 +395,7 @@ public class OnlineTests : IDisposable
     {
         OtherPlayer[] others = Dealt(3);
 
-        Assert.True(table.RunUntil(Over));
+        RunUntilOver(others);
 
         List<string> got = others[0].Got;
         int first = got.FindIndex(g => g.StartsWith("51|"));
