@@ -195,7 +195,7 @@ namespace StandInServer
             return account.LastBonus == today.AddDays(-1) ? Math.Min(account.BonusDay + 1, BonusRewards.Length - 1) : 0;
         }
 
-        // The reply carries the balance before the bonus: the client adds the day's reward itself.
+        // The reply carries the balance with the day's bonus in it, as the medals reply does.
         private static JsonObject GetBonus(Account account)
         {
             DateTime today = DateTime.UtcNow.Date;
@@ -204,11 +204,10 @@ namespace StandInServer
                 return new JsonObject { ["cmd"] = "get_bonus", ["status"] = "ERR", ["error"] = "bonus already collected today" };
             }
             int day = BonusLevel(account, today);
-            JsonObject reply = new JsonObject { ["cmd"] = "get_bonus", ["status"] = "OK", ["balance"] = account.Balance, ["day"] = day, ["reward"] = BonusRewards[day] };
             account.Balance += BonusRewards[day];
             account.BonusDay = day;
             account.LastBonus = today;
-            return reply;
+            return new JsonObject { ["cmd"] = "get_bonus", ["status"] = "OK", ["balance"] = account.Balance, ["day"] = day, ["reward"] = BonusRewards[day] };
         }
 
         private static JsonObject GetMedalRewards(Account account)

@@ -186,10 +186,10 @@ namespace ru.evrevex.durak
 					                         .SetEventValue(rewards[day])
 					                         );
 					
-					// Balance is first set from the server value, then EndCollectDB adds
-					// rewards[day] to it again.
-					Controller.Balance = (int)data["balance"];
+					// The server's balance already holds the bonus, so it replaces the one
+					// EndCollectDB raised by rewards[day].
 					GetResponse(true);
+					Controller.Balance = (int)data["balance"];
 					break;
 					
 				case "ERR":
