@@ -265,15 +265,15 @@ namespace ru.evrevex.utils
 
                 /// <summary>
                 /// Starts from the first element and replaces it whenever the delegate returns a
-                /// positive value for (current, next). Ties keep the earlier element. An empty
-                /// array gives default(T).
+                /// negative value for (current, next), the order Sort puts last. Ties keep the
+                /// earlier element. An empty array gives default(T).
                 /// </summary>
                 public static T Max<T>(T[] array, DCompareItem<T> compareDelegate) {
                         if (array.Length == 0) { return default(T); }
                         var result = array[0];
 
                         for (var i = 1; i < array.Length; ++i) {
-                                if (compareDelegate(result, array[i]) > 0) {
+                                if (compareDelegate(result, array[i]) < 0) {
                                         result = array[i];
                                 }
                         }
@@ -283,15 +283,15 @@ namespace ru.evrevex.utils
 
                 /// <summary>
                 /// Starts from the first element and replaces it whenever the delegate returns a
-                /// negative value for (current, next). Ties keep the earlier element. An empty
-                /// array gives default(T).
+                /// positive value for (current, next), the order Sort puts first. Ties keep the
+                /// earlier element. An empty array gives default(T).
                 /// </summary>
                 public static T Min<T>(T[] array, DCompareItem<T> compareDelegate) {
                         if (array.Length == 0) { return default(T); }
                         var result = array[0];
 
                         for (var i = 1; i < array.Length; ++i) {
-                                if (compareDelegate(result, array[i]) < 0) {
+                                if (compareDelegate(result, array[i]) > 0) {
                                         result = array[i];
                                 }
                         }
