@@ -274,7 +274,8 @@ public class MailController : GameComponentBase, IGameComponent {
                 loader.Show();
                 bannerImage.enabled = false;
                 bannerUrl = (string)args[0];
-                downl.download((string)args[0], OnDownloadFinished, new object[] { avatarKey, bannerImage });
+                // The loader goes once the download ends, whether it succeeded or failed.
+                downl.download((string)args[0], (www, param) => { loader.Hide(); OnDownloadFinished(www, param); }, new object[] { avatarKey, bannerImage });
             }
             else {
                 bannerImage.enabled = true;

@@ -1,6 +1,7 @@
 // The parts of the game that talk to the HTTP backend (lobby, daily bonus, medals, leaderboards,
-// shop, restore, feedback, friends import) through the blocks MainGameController registers, with
-// BellaVik and AFJsonRpc on GameObjects as the main scene holds them, against the stand-in server.
+// shop, restore, feedback, friends import, mail banner) through the blocks MainGameController
+// registers, with BellaVik and AFJsonRpc on GameObjects as the main scene holds them, against the
+// stand-in server.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -12,6 +13,8 @@ using System.Text.Json.Nodes;
 using ru.evrevex.durak;
 using ru.evrevex.logic;
 using UnityEngine;
+using UnityEngine.UI;
+using com.calroRix.VkUnityPlugin;
 using Xunit;
 
 [Collection("servers")]
@@ -283,6 +286,29 @@ public class HttpBackendTests : IDisposable
 
         Assert.True(Scene.RunUntil(() => Shown("on_show_message_and_hide", "system_alert") != null));
         Assert.Equal(TextManager.GetString("system_alert_feedback_fail"), Shown("on_show_message_and_hide", "system_alert")[1]);
+    }
+
+    [Fact]
+    public void ABannerThatCannotBeDownloadedTakesTheMailLoaderDown()
+    {
+        GameObject go = new GameObject("Mail");
+        MailController view = go.AddComponent<MailController>();
+        view.titleText = MenuTests.Ui<Text>("title");
+        view.textToLocalization = MenuTests.Texts(0);
+        view.loaderSuits = MenuTests.Ui<ShowMessage>("suits");
+        view.bannerImage = MenuTests.Ui<RawImage>("banner");
+        view.downl = MenuTests.Ui<Downloader>("downloader");
+        view.loader = MenuTests.Ui<LoaderView>("loader");
+        view.loader.images = new Image[0];
+        view.loader.gameObject.AddComponent<ShowMessage>();
+        go.AddComponent<MailAssigner>();
+        Scene.Frames(1);
+        controller.SetActiveLogic("mail");
+
+        view.OnItemClickBtn(new SystemMail(1, 0, "", "News", "http://127.0.0.1:" + SpareInfoPort + "/banner.png", 0, ""), "open");
+
+        Assert.True(Scene.RunUntil(() => view.loader.transform.localScale == Vector3.zero));
+        Assert.False(view.bannerImage.enabled);
     }
 
     [Fact]
